@@ -1,0 +1,29 @@
+// Stands in for UnityEngine.Debug: every line is printed to the console and kept in Records.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        public static List<string> Records { get; } = new List<string>();
+
+        static void Write(LogType type, string text, string stack = "")
+        {
+            var line = type == LogType.Log ? text : type + ": " + text;
+            Records.Add(line);
+            Console.WriteLine(line);
+            Application.RaiseLog(text, stack, type);
+        }
+
+        public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
+        public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+    }
+}

@@ -1,0 +1,98 @@
+// Stands in for UnityEngine.Resources and TextAsset: assets read from Resources/<name>.json beside the program.
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public TextAsset() { }
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; private set; } = "";
+        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
+        public override string ToString() => text;
+    }
+
+    public static class Resources
+    {
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        /// <summary>A TextAsset, or, for a JSON object with a "$type" key, that ScriptableObject with its fields set.</summary>
+        public static Object Load(string path, Type type)
+        {
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+            if (!File.Exists(file)) return null;
+            var text = File.ReadAllText(file);
+            var name = Path.GetFileName(path);
+            using (var doc = JsonDocument.Parse(text))
+            {
+                var root = doc.RootElement;
+                if (type == typeof(TextAsset) || root.ValueKind != JsonValueKind.Object || !root.TryGetProperty("$type", out _))
+                    return new TextAsset(text) { name = name };
+                var asset = (Object)Read(root, typeof(ScriptableObject), name);
+                Engine.Send(asset, "Awake");
+                Engine.Send(asset, "OnEnable");
+                return asset;
+            }
+        }
+
+        internal static Type FindType(string fullName) =>
+            AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(fullName)).FirstOrDefault(t => t != null);
+
+        // One JSON value as the given field type.
+        static object Read(JsonElement e, Type t, string name)
+        {
+            if (e.ValueKind == JsonValueKind.Null) return null;
+            if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty("$type", out var tn)) t = FindType(tn.GetString()) ?? t;
+            if (t == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
+            if (t.IsEnum) return e.ValueKind == JsonValueKind.String ? Enum.Parse(t, e.GetString()) : Enum.ToObject(t, e.GetInt64());
+            if (t == typeof(bool)) return e.GetBoolean();
+            if (t.IsPrimitive) return Convert.ChangeType(e.GetDouble(), t);
+            if (t.IsArray || Cloner.IsList(t))
+            {
+                var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                var items = e.EnumerateArray().Select((x, i) => Read(x, et, name + i)).ToList();
+                var list = t.IsArray ? Array.CreateInstance(et, items.Count) : (IList)Activator.CreateInstance(t);
+                for (int i = 0; i < items.Count; i++) { if (t.IsArray) list[i] = items[i]; else list.Add(items[i]); }
+                return list;
+            }
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                var go = new GameObject(Name(e, name)) { m_prefab = true };   // a prefab: outside the scene
+                if (t == typeof(GameObject)) return go;
+                var c = go.AddComponent(t);
+                if (e.ValueKind == JsonValueKind.Object) Set(c, e);
+                return SceneHelper.Fill(c);
+            }
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                var o = (Object)Activator.CreateInstance(t, true);
+                o.name = Name(e, name);
+                if (e.ValueKind == JsonValueKind.Object) Set(o, e);
+                return o;
+            }
+            var v = Activator.CreateInstance(t, true);
+            Set(v, e);
+            return v;
+        }
+
+        static string Name(JsonElement e, string name) =>
+            e.ValueKind == JsonValueKind.String ? e.GetString() : e.ValueKind == JsonValueKind.Object && e.TryGetProperty("name", out var n) ? n.GetString() : name;
+
+        static void Set(object target, JsonElement e)
+        {
+            foreach (var p in e.EnumerateObject())
+            {
+                if (p.Name == "$type") continue;
+                if (p.Name == "name" && target is Object o) { o.name = p.Value.GetString(); continue; }
+                var f = Cloner.Fields(target.GetType()).FirstOrDefault(x => x.Name == p.Name);
+                if (f == null) { Debug.LogWarning("Resources: no field " + p.Name + " in " + target.GetType().Name); continue; }
+                f.SetValue(target, Read(p.Value, f.FieldType, p.Name));
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stands in for UnityEngine.Time (game time advanced by the engine loop's fixed step).
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; } = Engine.FixedStep;
+        public static float unscaledDeltaTime => deltaTime;
+        public static float fixedDeltaTime => Engine.FixedStep;
+        public static float realtimeSinceStartup => time;
+        public static int frameCount { get; internal set; }
+    }
+}
