@@ -36,7 +36,11 @@ namespace UnityEngine
         }
 
         internal static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
-        internal static bool IsEvent(Type t) => t.Namespace == "UnityEngine.Events" && !t.IsAbstract;
+        internal static bool IsEvent(Type t)
+        {
+            for (var b = t; b != null && !t.IsAbstract; b = b.BaseType) if (b.Namespace == "UnityEngine.Events") return true;
+            return false;
+        }
 
         internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
         {

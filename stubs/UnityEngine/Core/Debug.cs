@@ -12,7 +12,7 @@ namespace UnityEngine
 
         static void Write(LogType type, string text, string stack = "")
         {
-            var line = type == LogType.Log ? text : type + ": " + text;
+            var line = type == LogType.Log || type == LogType.Exception ? text : type + ": " + text;
             Records.Add(line);
             Console.WriteLine(line);
             Application.RaiseLog(text, stack, type);

@@ -49,6 +49,12 @@ namespace UnityEngine
         public static void Frame()
         {
             s_inFrame = true;
+            try { Step(); } finally { s_inFrame = false; }
+            if (s_pendingScene != null) { var n = s_pendingScene; s_pendingScene = null; LoadScene(n); }
+        }
+
+        static void Step()
+        {
             Time.frameCount++;
             Time.time = (float)Now;
             Time.deltaTime = FixedStep;
@@ -61,8 +67,6 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             Coroutines.Step(true);
             foreach (var d in s_destroy.Where(d => d.at <= Now + 1e-6).ToList()) { s_destroy.Remove(d); if (d.obj) Kill(d.obj); }
-            s_inFrame = false;
-            if (s_pendingScene != null) { var n = s_pendingScene; s_pendingScene = null; LoadScene(n); }
         }
 
         static void Start(MonoBehaviour b)
@@ -112,8 +116,7 @@ namespace UnityEngine
 
         internal static void ActivateTree(GameObject g)
         {
-            if (!g.activeInHierarchy) return;
-            foreach (var c in g.m_comps.ToList()) Wake(c);
+            foreach (var c in g.m_comps.ToList()) if (g.activeInHierarchy) Wake(c);
             foreach (var t in g.m_tr.m_children.ToList()) ActivateTree(t.gameObject);
         }
 
