@@ -1,0 +1,11 @@
+namespace MMO.Client.Unity
+{
+    /// <summary>
+    /// An object of the match's world as the server knows it; the local player's is NetGame.Avatar.
+    /// </summary>
+    public class Item
+    {
+        public int Id { get; set; }
+        public int Team { get; set; }
+    }
+}
