@@ -21,9 +21,10 @@ namespace UnityEngine
         public void Play() { isPlaying = true; playCount++; }
     }
 
+    // Parameters are not serialized: an instantiated copy starts from the defaults, as in Unity.
     public class Animator : Behaviour
     {
-        Dictionary<string, object> m_params = new Dictionary<string, object>();
+        readonly Dictionary<string, object> m_params = new Dictionary<string, object>();
 
         T Get<T>(string name) { object v; return m_params.TryGetValue(name, out v) ? (T)v : default(T); }
 
