@@ -20,6 +20,7 @@ namespace UnityEngine
         static PlayerPrefs() { Engine.Resetting += DeleteAll; }
 
         // Subscribes at load, so a reset also clears a file left by an earlier run.
+#pragma warning disable CA2255
         [ModuleInitializer]
         internal static void Init() { RuntimeHelpers.RunClassConstructor(typeof(PlayerPrefs).TypeHandle); }
 
