@@ -14,7 +14,7 @@ namespace EntryPoint
         private StringBuilder m_log = new StringBuilder();
 
         /// <summary>
-        /// Every line logged since the entry woke, one a line.
+        /// Every line logged since the entry woke, as Debug printed it, one a line.
         /// </summary>
         public string Log
         {
@@ -35,7 +35,7 @@ namespace EntryPoint
 
         void OnLogMessage(string strCondition, string strStackTrace, LogType type)
         {
-            m_log.AppendLine(strCondition);
+            m_log.AppendLine(type == LogType.Log ? strCondition : type + ": " + strCondition);
         }
 
         public static void DestroyGameObject(GameObject go, float fDelay)
