@@ -1,12 +1,9 @@
 using UnityEngine;
 using EntryPoint;
-using Core.Utils;
 using LevelObjects;
 using Core;
 using Core.WorldItems;
 using Core.UI;
-using Core.TankParts;
-using Core.Utils.Units;
 using MMO.Common;
 
 namespace LevelObjects

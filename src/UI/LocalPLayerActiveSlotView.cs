@@ -4,10 +4,7 @@ using MMO.Client.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using MMO.Client.Unity.World.Objects;
 using MMO.Client.Unity.World.Rules;
-using MMO.Common.World;
-using MMO.Server.World.Objects;
 
 namespace UI
 {

@@ -6,18 +6,11 @@ using MMO.Client.Unity.Operations;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using MMO.Client.Unity.World.Objects;
 using MMO.Client.Unity.World.Rules;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
-using MMO.Common.Settings;
-using MMO.Common.World;
 using MMO.Common.World.Rules;
-using MMO.Server.World.Objects;
-using Shared.Meta;
 using Utils;
-using ELockMode=MMO.Server.World.Objects.ELockMode;
-using MMO.DbProxy.StaticData;
 
 namespace UI
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Core;
 using LevelObjects;
-using MMO.Server.World.Objects;
 using MMO.Client.Unity;
 using MMO.Common;
 using UnityEngine.UI;

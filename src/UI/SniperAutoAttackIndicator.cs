@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core;
-using MMO.Server.World.Objects;
 using Core.Weapon;
 using UnityEngine.UI;
 

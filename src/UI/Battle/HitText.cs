@@ -1,5 +1,4 @@
 using UnityEngine;
-using MMO.Server.World.Objects;
 using Core;
 
 namespace UI.Battle

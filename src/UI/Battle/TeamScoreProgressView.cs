@@ -1,11 +1,9 @@
 using MMO.Client.Unity;
 using MMO.Common.World.Rules;
-using MMO.Server.World.Objects;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Text = UnityEngine.UI.Text;
-using MMO.Client.Unity.World.Objects;
 
 namespace UI.Battle
 {
