@@ -4,6 +4,7 @@ namespace LevelObjects
 {
     /// <summary>
     /// Разрушаемый объект окружения. Встаёт в ячейку пула при старте и уходит из неё при удалении.
+    /// Once in the pool it stays hidden until the pool shows its cell near the local player.
     /// </summary>
     public class DestructibleEnv : MonoBehaviour
     {
@@ -22,7 +23,10 @@ namespace LevelObjects
         {
             m_pool = FindObjectOfType<DestructibleEnvPoolObj>();
             if (m_pool != null)
+            {
                 m_pool.Add(this);
+                gameObject.SetActive(false);
+            }
         }
 
         void OnDestroy()

@@ -47,7 +47,7 @@ namespace LevelObjects
             if (weapon == null) return;
             Weapons.Remove(weapon);
             if (ActiveWeapon == weapon)
-                ActiveWeapon = null;
+                ActiveWeapon = Weapons.Find(w => w.Slot.Type != ESlotType.ITEM && w.Slot.Type != ESlotType.GRENADE);
             Destroy(weapon.gameObject);
         }
     }

@@ -159,8 +159,7 @@ namespace UI
 					}
 					m_currInstanceId = currect.InstanceId;
 
-					if (!currect.IsCanFire())
-						m_canvasGroup.alpha = 0.5f;
+					m_canvasGroup.alpha = currect.IsCanFire() ? 1f : 0.5f;
 
 					UpdateBulletsLable(currect);
 

@@ -45,8 +45,11 @@ namespace MMO.Client.Unity
                 }
                 Cl2Sv_EnterToWorld.Response data = (Cl2Sv_EnterToWorld.Response)response;
                 Avatar = new Item { Id = data.m_iItemId, Team = data.m_iTeam };
+                // All the properties are in before the first change is told.
                 foreach (KeyValuePair<string, object> property in data.m_properties)
-                    OnRulesPropertyChanged(property.Key, property.Value);
+                    Scene.RulesImpl.SetProperty(property.Key, property.Value);
+                foreach (KeyValuePair<string, object> property in data.m_properties)
+                    Core.Game.Instance.OnRulesPropertyChanged(property.Key, property.Value);
                 Core.Game.Instance.OnEnterToWorld(Avatar, data);
             });
         }
