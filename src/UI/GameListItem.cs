@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
+using MMO.Client.Unity;
 using MMO.Client.Unity.Operations;
 
 using UnityEngine;
@@ -78,7 +79,7 @@ namespace UI
         private void Responce_Cl2Rc_JoinToCustomGame(MMO.Common.IOperationHandler arg1, MMO.Common.EOpRet arg2)
         {
             // Only failures are reported to the owner; success needs no action here.
-            if (arg2 != MMO.Common.EOpRet.OK)
+            if (arg2 != MMO.Common.EOpRet.Ok)
                 m_owner.OnJoinGameFauled();
         }
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Dialogs;
 using MMO.Client.Unity.Operations;
 using MMO.Common;
 using MMO.Common.Operations;

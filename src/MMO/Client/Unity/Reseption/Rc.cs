@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using MMO.Common;
 using MMO.Common.NetData;
-using MMO.Common.Operations;
 using MMO.Client.Unity.Operations;
 
 namespace MMO.Client.Unity.Reseption
@@ -83,7 +82,7 @@ namespace MMO.Client.Unity.Reseption
             });
         }
 
-        public void Apply(AccountState state)
+        public void Apply(MMO.Common.Operations.AccountState state)
         {
             Money = state.m_iMoney;
             Golds = state.m_iGolds;
@@ -92,7 +91,7 @@ namespace MMO.Client.Unity.Reseption
 
         public void Apply(MMO.Common.Operations.Cl2Rc_Login.Response login)
         {
-            Apply((AccountState)login);
+            Apply((MMO.Common.Operations.AccountState)login);
             AccountId = login.m_iAccountId;
             UserName = login.m_strName;
             Xp = login.m_iXp;
