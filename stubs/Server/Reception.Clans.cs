@@ -87,7 +87,6 @@ namespace Server
             {
                 m_info = new ClanInfo
                 {
-                    m_id = clan.id,
                     m_name = clan.name,
                     m_score = Score(clan),
                     m_leaderId = clan.leader,

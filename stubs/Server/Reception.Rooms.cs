@@ -77,20 +77,18 @@ namespace Server
         /// </summary>
         (EOpRet, object) On(Account a, Cl2Rc_CreateCustomGame.Request r)
         {
-            var response = new Cl2Rc_CreateCustomGame.Response();
             bool bOk = Pay(a, ROOM_FEE, 1);
             if (bOk)
             {
-                var room = new Room { password = r.m_strPassword ?? string.Empty };
+                var room = new Room { password = r.m_strPassword };
                 room.info = new SGameRoomInfo
                 {
                     m_guid = Guid.NewGuid().ToString("N"), m_name = a.name, m_map = r.m_strMap, m_region = r.m_strRegion,
                     m_player = 1, m_maxPlayer = r.m_iMaxPlayers, m_isPrivate = room.password != string.Empty,
                 };
                 rooms.Add(room);
-                response.m_room = room.info;
             }
-            return Ret(bOk, State(a, response));
+            return Ret(bOk, State(a, new Cl2Rc_CreateCustomGame.Response()));
         }
 
         /// <summary>
@@ -99,12 +97,12 @@ namespace Server
         (EOpRet, object) On(Account a, Cl2Rc_JoinToCustomGame.Request r)
         {
             Room room = rooms.Find(x => x.info.m_guid == r.m_strGuid);
-            bool bOk = room != null && room.password == (r.m_strPassword ?? string.Empty) && room.info.m_player < room.info.m_maxPlayer;
+            bool bOk = room != null && room.password == r.m_strPassword && room.info.m_player < room.info.m_maxPlayer;
             if (bOk)
             {
                 room.info.m_player++;
             }
-            return Ret(bOk, new Cl2Rc_JoinToCustomGame.Response { m_room = bOk ? room.info : default(SGameRoomInfo) });
+            return Ret(bOk, new Cl2Rc_JoinToCustomGame.Response());
         }
     }
 }

@@ -31,7 +31,6 @@ namespace MMO.Common.NetData
 
     public class ClanInfo
     {
-        public int m_id;
         public string m_name;
         public int m_score;
         public int m_leaderId;

@@ -29,12 +29,12 @@ namespace MMO.Common.Operations
     public class Cl2Rc_CreateCustomGame
     {
         public class Request { public int m_iVehicleId, m_iMaxPlayers; public string m_strRegion, m_strPassword, m_strMap; }
-        public class Response : AccountState { public SGameRoomInfo m_room; }
+        public class Response : AccountState { }
     }
 
     public class Cl2Rc_JoinToCustomGame
     {
         public class Request { public string m_strGuid, m_strPassword; }
-        public class Response { public SGameRoomInfo m_room; }
+        public class Response { }
     }
 }
