@@ -2,6 +2,7 @@
 // and goes on to the lobby (MechAngar) when the login answer has arrived.
 using UnityEngine;
 using Reseption;
+using EntryPoint;
 
 public static class StartScene
 {
@@ -10,6 +11,11 @@ public static class StartScene
         if (Server.Reception.Instance == null)
         {
             Server.Reception.Start();
+        }
+
+        if (AppEntry.Instance == null)
+        {
+            SceneHelper.Create<AppEntry>("AppEntry");
         }
 
         RcClient client = RcClient.Instance;
