@@ -82,6 +82,10 @@ namespace Server
             {
                 peer.Session = Login(peer, ((Cl2Rc_Login.Request)request).m_strName);
             }
+            if (request is Cl2Sv_EnterToWorld.Request)
+            {
+                peer.Session = JoinMatch(peer, (Cl2Sv_EnterToWorld.Request)request);
+            }
             MethodInfo on = GetType().GetMethod("On", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Account), request.GetType() }, null);
             var answer = ((EOpRet, object))on.Invoke(this, new[] { peer.Session, request });
             response = answer.Item2;
