@@ -126,15 +126,15 @@ namespace Utils
 
             if (sucess)
             {
-                Debug.Log("AdsManager::Show - fauled");
                 NoAdsCount--;
             }
             else
             {
+                Debug.Log("AdsManager::Show - failed");
                 Analytics.AnalyticsManager.Instance.OnRequestShowAds("PELSARA Ad Network");
                 NoAdsCount++;
             }
-            return false;
+            return sucess;
         }
     }
 }

@@ -177,6 +177,13 @@ namespace Utils
 
         public void CompliteAllPurchase()
         {
+            foreach (var product in m_controller.products.all)
+            {
+                if (product.hasReceipt)
+                {
+                    ProcessPurchase(new PurchaseEventArgs(product));
+                }
+            }
         }
 
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
