@@ -362,7 +362,7 @@ namespace Utils
                             var signatureToVerify = string.Empty;
                             ParseGooglePlayReceipt(e.purchasedProduct.receipt, out receiptPayload, out signatureToVerify);
 
-                            Analytics.Transaction(
+                            UnityEngine.Analytics.Analytics.Transaction(
                                 e.purchasedProduct.definition.storeSpecificId,
                                 e.purchasedProduct.metadata.localizedPrice,
                                 e.purchasedProduct.metadata.isoCurrencyCode,
@@ -418,7 +418,7 @@ namespace Utils
                             var signatureToVerify = string.Empty;
                             ParseGooglePlayReceipt(e.purchasedProduct.receipt, out receiptPayload, out signatureToVerify);
 
-                            Analytics.Transaction(
+                            UnityEngine.Analytics.Analytics.Transaction(
                                 e.purchasedProduct.definition.storeSpecificId,
                                 e.purchasedProduct.metadata.localizedPrice,
                                 e.purchasedProduct.metadata.isoCurrencyCode,
