@@ -22,6 +22,7 @@ public static class MapScene
         GameRules rules = new GameObject("Rules").AddComponent<GameRules>();
         rules.m_finalDlg = dlg;
         SceneHelper.Fill(rules);
+        rules.m_playerPref.name = "Player";
         rules.m_playerPref.Camera3d.transform.localPosition = new Vector3(0, 12, -10);
         rules.m_playerPref.Camera3d.transform.localRotation = Quaternion.Euler(50, 0, 0);
 
@@ -52,6 +53,7 @@ public static class MapScene
             slot.m_type = type;
             slot.m_weaponSlotType = WeaponSlot.GetWeaponSlotType(type);
             slot.m_cooldown.type = Image.Type.Filled;
+            slot.m_cooldown.fillAmount = 0;
             slot.m_dropWeapon.onClick.AddListener(slot.DropWeapon);
         }
         SceneHelper.Create<LocalPLayerActiveSlotView>("ActiveSlot", hud.transform);
