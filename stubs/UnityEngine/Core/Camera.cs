@@ -7,8 +7,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
 
         /// <summary>The first enabled active camera tagged "MainCamera", else the first enabled active camera.</summary>
         public static Camera main

@@ -36,6 +36,5 @@ namespace UnityEngine
                 if (value) Engine.Wake(this); else Engine.Sleep(this);
             }
         }
-        public bool isActiveAndEnabled => m_enabled && m_go.activeInHierarchy;
     }
 }

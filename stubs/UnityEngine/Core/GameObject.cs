@@ -26,7 +26,6 @@ namespace UnityEngine
         public bool activeSelf => m_active;
         /// <summary>False for a prefab (an object outside the scene), as in Unity.</summary>
         public bool activeInHierarchy => m_active && !m_destroyed && (m_tr.m_parent == null ? !m_prefab : m_tr.m_parent.gameObject.activeInHierarchy);
-        internal bool inScene => !m_tr.root.gameObject.m_prefab;
 
         public void SetActive(bool value)
         {

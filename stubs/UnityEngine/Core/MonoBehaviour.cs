@@ -19,7 +19,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

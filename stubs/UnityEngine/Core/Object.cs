@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get => m_name; set => m_name = value; }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => m_id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         // A destroyed object compares equal to null and converts to false, as in Unity.

@@ -5,9 +5,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = Engine.FixedStep;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float fixedDeltaTime => Engine.FixedStep;
-        public static float realtimeSinceStartup => time;
         public static int frameCount { get; internal set; }
     }
 }

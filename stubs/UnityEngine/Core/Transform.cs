@@ -29,7 +29,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_pos; set => m_pos = value; }
         public Quaternion localRotation { get => m_rot; set => m_rot = value; }
         public Vector3 localScale { get => m_scale; set => m_scale = value; }
-        public Vector3 localEulerAngles { get => m_rot.eulerAngles; set => m_rot = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -48,7 +47,6 @@ namespace UnityEngine
         public Vector3 right => rotation * new Vector3(1, 0, 0);
         public Vector3 up => rotation * new Vector3(0, 1, 0);
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Mul(lossyScale, p);
-        public Vector3 InverseTransformPoint(Vector3 p) => Div(Inv(rotation) * (p - position), lossyScale);
         public void Rotate(Vector3 euler) => m_rot = m_rot * Quaternion.Euler(euler);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
@@ -85,7 +83,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() => m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null) return;
@@ -93,9 +90,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), this);
         }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
     }
 
     public sealed class RectTransform : Transform
@@ -107,6 +101,5 @@ namespace UnityEngine
             get => new Vector2(localPosition.x, localPosition.y);
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 }

@@ -44,8 +44,6 @@ namespace UnityEngine
         public static string GetString(string key, string def = "") => Get(D.Strings, key, def);
         public static void SetInt(string key, int value) => Set(D.Ints, key, value);
         public static void SetFloat(string key, float value) => Set(D.Floats, key, value);
-        public static void SetString(string key, string value) => Set(D.Strings, key, value);
-        public static bool HasKey(string key) => D.Ints.ContainsKey(key) || D.Floats.ContainsKey(key) || D.Strings.ContainsKey(key);
         public static void DeleteKey(string key) { D.Ints.Remove(key); D.Floats.Remove(key); D.Strings.Remove(key); }
 
         public static void DeleteAll()

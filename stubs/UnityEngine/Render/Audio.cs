@@ -28,8 +28,6 @@ namespace UnityEngine
 
         T Get<T>(string name) { object v; return m_params.TryGetValue(name, out v) ? (T)v : default(T); }
 
-        public void SetBool(string name, bool value) { m_params[name] = value; }
-        public bool GetBool(string name) { return Get<bool>(name); }
         public void SetInteger(string name, int value) { m_params[name] = value; }
         public int GetInteger(string name) { return Get<int>(name); }
         public void SetFloat(string name, float value) { m_params[name] = value; }
