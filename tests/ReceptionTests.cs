@@ -74,8 +74,6 @@ public class ReceptionTests
 
         dlg.gameObject.SetActive(true);
         Assert.True(dlg.m_createClanBtn.interactable && !dlg.m_myClanBtn.interactable);
-        Assert.Equal("closed", CreateClan("Red Star", "RS"));
-        Assert.Equal(server.clans.Single(c => c.name == "Red Star").id, Rc.ClanId);
     }
 
     static string CreateClan(string strName, string strShort)
@@ -95,12 +93,13 @@ public class ReceptionTests
     {
         Login("Player");
         Assert.Equal("You Not VIP!", CreateClan("Red Star", "RS"));
-        Login("Hunter");
+        Reception server = Login("Hunter");
         Assert.Equal("Invalid symbol in NAME!", CreateClan("Red*Star", "RS"));
         Assert.Equal("A clan with that NAME already exists!", CreateClan("iron wolves", "RS"));
         Assert.Equal("Invalid symbol in SHORT NAME!", CreateClan("Red Star", "R-S"));
         Assert.Equal("A clan with that SHORT NAME already exists!", CreateClan("Red Star", "IW"));
         Assert.Equal("closed", CreateClan("Red Star", "RS"));
+        Assert.Equal(server.clans.Single(c => c.name == "Red Star").id, Rc.ClanId);
         Assert.Equal("Unknown error!:( Relogin or try later.", CreateClan("Blue Star", "BS"));
     }
 

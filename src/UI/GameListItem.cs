@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using MMO.Client.Unity;
 using MMO.Client.Unity.Operations;
 
 using UnityEngine;

@@ -5,7 +5,7 @@ using UnityEngine;
 using Utils;
 using MMO.Client.Unity.Reseption;
 
-namespace MMO.Client.Unity
+namespace UI
 {
     /// <summary>
     /// The way into a match; FromCustomGame marks one entered from the custom games list.
