@@ -1,14 +1,10 @@
-// Stands in for UnityEngine.Input, Touch and TouchPhase (pointer state, set by the host and tests).
+// Stands in for UnityEngine.Input and Touch (pointer state, set by the host and tests).
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     public static class Input
@@ -17,7 +13,7 @@ namespace UnityEngine
         static readonly int[] s_downFrame = new int[3], s_upFrame = new int[3];
         static Touch[] s_touches = new Touch[0];
 
-        static Input() { Engine.Resetting += Clear; }
+        static Input() { Clear(); Engine.Resetting += Clear; }
 
         static void Clear()
         {
@@ -33,7 +29,6 @@ namespace UnityEngine
 
         public static int touchCount => s_touches.Length;
         public static Touch[] touches => (Touch[])s_touches.Clone();
-        public static Touch GetTouch(int index) => s_touches[index];
 
         // Team entry points for the host and tests: a press or release shows in the next frame run.
         public static void SetMousePosition(Vector3 pos) { mousePosition = pos; }
