@@ -27,7 +27,6 @@ namespace UnityEngine
         public static string version => "1.0";
         public static string identifier => "com.example.battlegame";
         public static bool isEditor => false;
-        public static bool isPlaying => true;
 
         /// <summary>The folder named by UNITY_PERSISTENT_DATA, else "persistent" under the program's folder.</summary>
         public static string persistentDataPath

@@ -18,7 +18,6 @@ namespace UnityEngine
         public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
-
     }
 
     public class ScriptableObject : Object

@@ -30,7 +30,6 @@ namespace UnityEngine
             s_values.TryGetValue(key, out var v) ? (T)Convert.ChangeType(v, typeof(T), CultureInfo.InvariantCulture) : def;
 
         public static int GetInt(string key, int def = 0) => Get(key, def);
-        public static float GetFloat(string key, float def = 0f) => Get(key, def);
         public static bool GetBool(string key, bool def = false) => Get(key, def);
         public static string GetString(string key, string def = "") => Get(key, def);
     }

@@ -8,7 +8,6 @@ namespace UnityEngine
         static Random() { Engine.Resetting += () => s_rnd = new System.Random(); }
 
         public static void InitState(int seed) { s_rnd = new System.Random(seed); }
-        public static float value => (float)s_rnd.NextDouble();
         public static int Range(int min, int max) => max <= min ? min : s_rnd.Next(min, max);
         public static float Range(float min, float max) => min + (max - min) * (float)(s_rnd.Next(0, 16777217) / 16777216.0);
     }
