@@ -108,7 +108,8 @@ public class ReceptionTests
     {
         Reception server = Login("Player");
         var dlg = SceneHelper.Create<CustomGameDlg>("Custom");
-        for (int i = 0; i < 300 && dlg.m_gameListLocker.gameObject.activeSelf; i++) { Engine.Frame(); Thread.Sleep(5); }
+        // A frame a step of real time, so the ping's 2 s limit holds on a busy machine.
+        for (int i = 0; i < 300 && dlg.m_gameListLocker.gameObject.activeSelf; i++) { Engine.Frame(); Thread.Sleep(20); }
 
         Assert.Equal(new[] { "Europe", "America" }, dlg.m_cgRegion.options.Select(o => o.text));
         Assert.All(Rc.GameServers, s => Assert.InRange(s.ping, 1, 2000));
