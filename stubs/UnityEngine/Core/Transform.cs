@@ -43,9 +43,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_parent == null ? m_scale : Mul(m_parent.lossyScale, m_scale);
 
-        public Vector3 forward => rotation * new Vector3(0, 0, 1);
-        public Vector3 right => rotation * new Vector3(1, 0, 0);
-        public Vector3 up => rotation * new Vector3(0, 1, 0);
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Mul(lossyScale, p);
         public void Rotate(Vector3 euler) => m_rot = m_rot * Quaternion.Euler(euler);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
