@@ -86,7 +86,14 @@ public static class Program
                 Engine.Frames(int.Parse(w[1]));
                 return "t=" + Time.time.ToString("0.00");
             case "wait":
-                Engine.Seconds(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture));
+                // Game time keeps pace with the clock, so what is timed in game time (a ping) is real.
+                float fStart = Time.time, fEnd = fStart + float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture);
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while (Time.time < fEnd - 1e-4f)
+                {
+                    Engine.Frame();
+                    System.Threading.Thread.Sleep(Math.Max(0, (int)((Time.time - fStart) * 1000 - clock.ElapsedMilliseconds)));
+                }
                 return "t=" + Time.time.ToString("0.00");
             case "scene":
                 Application.LoadLevel(w[1]);
