@@ -3,7 +3,6 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
-using Shared.General;
 using MMO.Client.Unity.Operations;
 using MMO.Common;
 using MMO.Common.Operations;

@@ -77,10 +77,18 @@ namespace UI
 
         public void OnPressBuyMoney()
         {
+            m_buyMoneyDlg.gameObject.SetActive(true);
+            m_buyGoldsDlg.gameObject.SetActive(false);
+            m_buyMoneyBtn.gameObject.SetActive(false);
+            m_buyGoldsBtn.gameObject.SetActive(true);
         }
 
         public void OnPressBuyGold()
         {
+            m_buyMoneyDlg.gameObject.SetActive(false);
+            m_buyGoldsDlg.gameObject.SetActive(true);
+            m_buyMoneyBtn.gameObject.SetActive(true);
+            m_buyGoldsBtn.gameObject.SetActive(false);
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace UI
             yield return new WaitForSeconds(0.1f);
 
             Transform parent = m_pivots[iId - 1];
-            // The vehicle comes from m_vehicleId, which is not set anywhere in this class.
+            // The vehicle comes from m_vehicleId, which OpBuyVehicleResult takes from the answer.
             m_view = LevelObjects.Factory.Instance.InstanceTankView(m_vehicleId, parent);
             m_view.transform.localScale = Vector3.one;
             m_view.EnableParticles(false);
@@ -117,6 +117,12 @@ namespace UI
 
         public void OpBuyVehicleResult(IOperationHandler handler, EOpRet retCode)
         {
+            var op = handler as MMO.Client.Unity.Operations.TryBuyVehicle.Handler;
+            if (op.Response.m_bSuccess)
+            {
+                m_vehicleId = op.Response.m_iVehicleId;
+                m_state = EState.MIXED_SUCCESS;
+            }
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using MMO.Client.Unity.Operations;
 using UI;
 using Utils;

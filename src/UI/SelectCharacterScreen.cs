@@ -6,7 +6,6 @@ using MMO.Client.Unity;
 using MMO.Common;
 using MMO.Client.Unity.Operations;
 using MMO.Client.Unity.Reseption;
-using MMO.Client.Unity.Navigation;
 using Core;
 using Utils;
 using Utils.Analytics;

@@ -361,6 +361,14 @@ namespace UI.Garage
 
         public void ShowVehicle(int vehicleId)
         {
+            m_root.StartCoroutine(SelectVehicle(vehicleId));
+        }
+
+        IEnumerator SelectVehicle(int vehicleId)
+        {
+            // A frame later, since Start, on the garage's first opening, selects m_root's vehicle.
+            yield return null;
+            m_selectVehicleId = vehicleId;
         }
 
         /// <summary>

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UI.Arsenal
+{
+    /// <summary>
+    /// Arsenal page of the lobby, opened by SelectCharacterScreen in place of the main page.
+    /// </summary>
+    public class ArsenalView : MonoBehaviour
+    {
+    }
+}
