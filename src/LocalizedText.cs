@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
@@ -17,7 +18,7 @@ public enum ELanguage
 /// </summary>
 public static class LocalizedText
 {
-    static Dictionary<ELanguage, Dictionary<string, object>> s_tables = new Dictionary<ELanguage, Dictionary<string, object>>();
+    static Dictionary<ELanguage, Dictionary<string, string>> s_tables = new Dictionary<ELanguage, Dictionary<string, string>>();
 
     public static ELanguage Language
     {
@@ -39,18 +40,18 @@ public static class LocalizedText
     /// </summary>
     public static string Translate(string strKey)
     {
-        Dictionary<string, object> table;
+        Dictionary<string, string> table;
         if (!s_tables.TryGetValue(Language, out table))
         {
             TextAsset asset = Resources.Load<TextAsset>("Localization/" + Language);
-            table = (Dictionary<string, object>)MiniJSON.Json.Deserialize(asset.text);
+            table = JsonSerializer.Deserialize<Dictionary<string, string>>(asset.text);
             s_tables[Language] = table;
         }
 
-        object str;
-        if (strKey != null && table.TryGetValue(strKey, out str))
+        string str;
+        if (table.TryGetValue(strKey, out str))
         {
-            return (string)str;
+            return str;
         }
         return strKey;
     }

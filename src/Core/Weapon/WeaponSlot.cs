@@ -18,8 +18,8 @@ namespace Core.Weapon
     {
         PRIMARY = 1,
         PISTOL = 2,
-        ITEM = 3,
-        GRENADE = 4,
+        GRENADE = 3,
+        ITEM = 4,
     }
 
     public class WeaponSlot
