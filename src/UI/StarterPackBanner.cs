@@ -6,6 +6,7 @@ using MMO.Common.Operations;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 
 namespace UI
 {

@@ -37,6 +37,8 @@ namespace UnityEngine
         // A trigger is a bool that stays set until reset (no state machine consumes it here).
         public void SetTrigger(string name) { m_params[name] = true; }
         public void ResetTrigger(string name) { m_params[name] = false; }
+        public void SetLayerWeight(int layer, float weight) { m_params["layer" + layer] = weight; }
+        public float GetLayerWeight(int layer) { return Get<float>("layer" + layer); }
     }
 
     public class ParticleSystem : Component
