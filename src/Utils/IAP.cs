@@ -177,6 +177,13 @@ namespace Utils
 
         public void CompliteAllPurchase()
         {
+            foreach (var product in m_controller.products.all)
+            {
+                if (product.hasReceipt)
+                {
+                    ProcessPurchase(new PurchaseEventArgs(product));
+                }
+            }
         }
 
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
@@ -355,7 +362,7 @@ namespace Utils
                             var signatureToVerify = string.Empty;
                             ParseGooglePlayReceipt(e.purchasedProduct.receipt, out receiptPayload, out signatureToVerify);
 
-                            Analytics.Transaction(
+                            UnityEngine.Analytics.Analytics.Transaction(
                                 e.purchasedProduct.definition.storeSpecificId,
                                 e.purchasedProduct.metadata.localizedPrice,
                                 e.purchasedProduct.metadata.isoCurrencyCode,
@@ -411,7 +418,7 @@ namespace Utils
                             var signatureToVerify = string.Empty;
                             ParseGooglePlayReceipt(e.purchasedProduct.receipt, out receiptPayload, out signatureToVerify);
 
-                            Analytics.Transaction(
+                            UnityEngine.Analytics.Analytics.Transaction(
                                 e.purchasedProduct.definition.storeSpecificId,
                                 e.purchasedProduct.metadata.localizedPrice,
                                 e.purchasedProduct.metadata.isoCurrencyCode,
