@@ -7,7 +7,7 @@ namespace Core
     /// <summary>
     /// The running game: what the lobby and the match share. One per run.
     /// </summary>
-    public class Game
+    public partial class Game
     {
         private static Game s_instance = null;
 
