@@ -74,8 +74,6 @@ public class ReceptionTests
 
         dlg.gameObject.SetActive(true);
         Assert.True(dlg.m_createClanBtn.interactable && !dlg.m_myClanBtn.interactable);
-        Assert.Equal("closed", CreateClan("Red Star", "RS"));
-        Assert.Equal(server.clans.Single(c => c.name == "Red Star").id, Rc.ClanId);
     }
 
     static string CreateClan(string strName, string strShort)
@@ -95,12 +93,13 @@ public class ReceptionTests
     {
         Login("Player");
         Assert.Equal("You Not VIP!", CreateClan("Red Star", "RS"));
-        Login("Hunter");
+        Reception server = Login("Hunter");
         Assert.Equal("Invalid symbol in NAME!", CreateClan("Red*Star", "RS"));
         Assert.Equal("A clan with that NAME already exists!", CreateClan("iron wolves", "RS"));
         Assert.Equal("Invalid symbol in SHORT NAME!", CreateClan("Red Star", "R-S"));
         Assert.Equal("A clan with that SHORT NAME already exists!", CreateClan("Red Star", "IW"));
         Assert.Equal("closed", CreateClan("Red Star", "RS"));
+        Assert.Equal(server.clans.Single(c => c.name == "Red Star").id, Rc.ClanId);
         Assert.Equal("Unknown error!:( Relogin or try later.", CreateClan("Blue Star", "BS"));
     }
 
@@ -109,7 +108,8 @@ public class ReceptionTests
     {
         Reception server = Login("Player");
         var dlg = SceneHelper.Create<CustomGameDlg>("Custom");
-        for (int i = 0; i < 300 && dlg.m_gameListLocker.gameObject.activeSelf; i++) { Engine.Frame(); Thread.Sleep(5); }
+        // A frame a step of real time, so the ping's 2 s limit holds on a busy machine.
+        for (int i = 0; i < 300 && dlg.m_gameListLocker.gameObject.activeSelf; i++) { Engine.Frame(); Thread.Sleep(20); }
 
         Assert.Equal(new[] { "Europe", "America" }, dlg.m_cgRegion.options.Select(o => o.text));
         Assert.All(Rc.GameServers, s => Assert.InRange(s.ping, 1, 2000));

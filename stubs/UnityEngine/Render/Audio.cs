@@ -28,8 +28,6 @@ namespace UnityEngine
 
         T Get<T>(string name) { object v; return m_params.TryGetValue(name, out v) ? (T)v : default(T); }
 
-        public void SetBool(string name, bool value) { m_params[name] = value; }
-        public bool GetBool(string name) { return Get<bool>(name); }
         public void SetInteger(string name, int value) { m_params[name] = value; }
         public int GetInteger(string name) { return Get<int>(name); }
         public void SetFloat(string name, float value) { m_params[name] = value; }
@@ -37,6 +35,8 @@ namespace UnityEngine
         // A trigger is a bool that stays set until reset (no state machine consumes it here).
         public void SetTrigger(string name) { m_params[name] = true; }
         public void ResetTrigger(string name) { m_params[name] = false; }
+        public void SetLayerWeight(int layer, float weight) { m_params["layer" + layer] = weight; }
+        public float GetLayerWeight(int layer) { return Get<float>("layer" + layer); }
     }
 
     public class ParticleSystem : Component
