@@ -120,9 +120,12 @@ public class BattleTests
     [Fact]
     public void SlotStates()
     {
-        Enter("Tester", 4, 20);
+        Reception server = Enter("Tester", 4, 20);
         LocalPlayerWeaponSlot rocket = Slot(ESlotType.PRIMARY), grenade = Slot(ESlotType.GRENADE), empty = Slot(ESlotType.ITEM);
         Engine.Frames(4);
+        Slot(ESlotType.PISTOL).DropWeapon();
+        Engine.Frames(3);
+        Assert.Equal(3, server.fighters[0].weapons.Count);
         Assert.True(empty.m_canvasGroup.alpha == 0.5f && !empty.m_canvasGroup.interactable && empty.m_icon.color == Color.black);
         Assert.True(!rocket.m_canvasGroup.interactable && rocket.m_canvasGroup.alpha == 1f);
 

@@ -94,10 +94,13 @@ namespace Server
             return Ret(fighter != null, fighter == null ? null : fighter.spawn);
         }
 
+        /// <summary>
+        /// Any weapon but the default pistol, which every player keeps in hand.
+        /// </summary>
         (EOpRet, object) On(Account a, Cl2Sv_DropWeaponMsg.Request r)
         {
             Fighter fighter = fighters.Find(f => f.account == a);
-            WeaponInfo weapon = fighter == null ? null : fighter.weapons.Find(w => w.m_iWeaponId == r.m_iWeaponId && w.m_iSlot == r.m_iSlot);
+            WeaponInfo weapon = fighter == null || r.m_iWeaponId == DEFAULT_PISTOL ? null : fighter.weapons.Find(w => w.m_iWeaponId == r.m_iWeaponId && w.m_iSlot == r.m_iSlot);
             if (weapon != null)
             {
                 fighter.weapons.Remove(weapon);
