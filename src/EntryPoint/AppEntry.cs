@@ -4,8 +4,8 @@ using UnityEngine;
 namespace EntryPoint
 {
     /// <summary>
-    /// The application's entry object, kept across scenes. It keeps this run's log, which the
-    /// support mail attaches.
+    /// The application's entry object, kept across scenes. It starts the ad networks and keeps this
+    /// run's log, which the support mail attaches.
     /// </summary>
     public class AppEntry : MonoBehaviour
     {
@@ -26,6 +26,7 @@ namespace EntryPoint
             Instance = this;
             DontDestroyOnLoad(gameObject);
             Application.logMessageReceived += OnLogMessage;
+            Utils.AdsManager.Instance.Init();
         }
 
         void OnDestroy()
