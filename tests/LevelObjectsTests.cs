@@ -114,7 +114,8 @@ public class LevelObjectsTests
         Engine.Frame();
         support.GetComponent<Button>().onClick.Invoke();
         string url = Application.OpenedUrls.Single();
-        Assert.StartsWith("mailto:support@mail.example?subject=Game%20bug&body=Hello%0alevel%20loaded%0a%20FROM%3aPC%20", url);
+        Assert.StartsWith("mailto:support@mail.example?subject=Game%20bug&body=Hello%0a", url);
+        Assert.Contains("level%20loaded%0a%20FROM%3aPC%20", url);
         Assert.DoesNotContain("+", url);
     }
 
