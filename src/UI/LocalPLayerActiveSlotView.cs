@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using MMO.Client.Unity.World.Rules;
+using MMO.Common.World;
 
 namespace UI
 {

@@ -9,6 +9,7 @@ using UnityEngine.UI;
 using MMO.Client.Unity.World.Rules;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
+using MMO.Common.World;
 using MMO.Common.World.Rules;
 using Utils;
 

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using MMO.Common;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
+using MMO.Common.World;
 using MMO.Common.World.Rules;
 using MMO.Client.Unity;
 using MMO.Client.Unity.Operations;
