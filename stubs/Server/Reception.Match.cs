@@ -76,7 +76,7 @@ namespace Server
             fighters.Add(fighter);
             fighter.spawn = new Cl2Sv_EnterToWorld.Response
             {
-                m_iItemId = m_iNextMatchId++, m_iTeam = fighter.team, m_x = 10 + 5 * fighters.Count, m_z = 10,
+                m_iTeam = fighter.team, m_x = 10 + 5 * fighters.Count, m_z = 10,
                 m_weapons = new List<WeaponInfo>(fighter.weapons), m_properties = new Dictionary<string, object>(rules),
             };
             if (m_clock == null)

@@ -5,7 +5,6 @@ namespace MMO.Client.Unity
     /// </summary>
     public class Item
     {
-        public int Id { get; set; }
         public int Team { get; set; }
     }
 }

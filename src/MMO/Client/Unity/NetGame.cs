@@ -44,7 +44,7 @@ namespace MMO.Client.Unity
                     return;
                 }
                 Cl2Sv_EnterToWorld.Response data = (Cl2Sv_EnterToWorld.Response)response;
-                Avatar = new Item { Id = data.m_iItemId, Team = data.m_iTeam };
+                Avatar = new Item { Team = data.m_iTeam };
                 // All the properties are in before the first change is told.
                 foreach (KeyValuePair<string, object> property in data.m_properties)
                     Scene.RulesImpl.SetProperty(property.Key, property.Value);

@@ -13,7 +13,6 @@ namespace MMO.Common.Operations
 
         public class Response
         {
-            public int m_iItemId;
             public int m_iTeam;
             public float m_x, m_z;
             public List<WeaponInfo> m_weapons;
