@@ -124,7 +124,7 @@ public class LobbyTests
         Assert.Equal(new[] { "4 Командир 2000", "5 Player 1500", "6 Rex 300", "- - -", "- - -" }, v.m_itemsMyPos.Select(Row));
         Assert.InRange(v.m_content.alpha, 0.01f, 0.5f);
         Engine.Seconds(1.1f);
-        Assert.True(v.m_content.alpha > 1);
+        Assert.Equal(1f, v.m_content.alpha);
 
         // Data younger than 180 s is drawn again without a fetch; older data is fetched anew.
         float fTime = Rc.Top5Info.DataTime;

@@ -36,7 +36,9 @@ namespace UnityEngine
 {
     public class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1;
+        float m_alpha = 1;
+        /// <summary>Kept in 0..1, as Unity does.</summary>
+        public float alpha { get { return m_alpha; } set { m_alpha = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
