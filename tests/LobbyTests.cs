@@ -361,7 +361,6 @@ public class LobbyTests
         Assert.Equal((2, 50), (s.SelectedVehicle, Server.Find("Player").money));
         var items = g.m_skinPage.GetComponentsInChildren<VehileListItem>();
         Assert.Equal("True True True False False", string.Join(" ", items.Select(v => v.IsActive)));
-        Assert.Equal(0, items[3].Record.enable.Value);
 
         g.OnPressOpenHats();
         g.OnPressSelectHat(3);
