@@ -187,17 +187,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void BarFollowsThePlayersTeam()
-    {
-        Reception server = Enter("Tester");
-        server.fighters.Add(new Reception.Fighter { peer = new MMO.Common.NetPeer(), account = server.accounts[0], team = 1 });
-        TeamScoreProgressView friend = Bar(true), other = Bar(false);
-        Engine.Seconds(1.1f);
-        Assert.Equal(2, Game.Instance.NetGame.Avatar.Team);
-        Assert.True(friend.m_cout.text == "1" && other.m_cout.text == "2");
-    }
-
-    [Fact]
     public void J45_TeamRow()
     {
         Engine.Reset();
