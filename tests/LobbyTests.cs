@@ -351,6 +351,9 @@ public class LobbyTests
         Assert.True(!On(g.m_selectButton) && On(g.m_buyButton) && On(g.m_buyPriceHardIcon));
         Assert.Equal("50", g.m_buyPrice.text);
         Assert.Equal("tank_body_2", s.CurrVehicleView.m_bodyRenderer.materials[0].name);
+        g.OnPressOpenHats();
+        Assert.False(On(g.m_buyButton));
+        g.OnPressOpenSkins();
         g.OnPressNext();
         Engine.Frame();
         Assert.False(On(g.m_buyButton));
@@ -371,6 +374,8 @@ public class LobbyTests
         Assert.False(On(g.m_selectButton));
 
         g.OnPressOpenParachutes();
+        g.OnPressSelectCurrVehicle();
+        Assert.Equal(0, LocalStorage.Instance.m_parachuteId);
         g.OnPressSelectParachute(2);
         Assert.Equal("parachute_2", g.m_parachuteMaterial.mainTexture.name);
         g.OnPressBuyVehicle();

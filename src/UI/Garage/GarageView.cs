@@ -129,8 +129,7 @@ namespace UI.Garage
                     m_charPlace.gameObject.SetActive(true);
                     m_parachute.gameObject.SetActive(false);
 
-                    // Reselects the saved hat to reset the selected item id and the buttons; this
-                    // runs on every page, the parachute page included.
+                    // Reselects the saved hat to reset the selected item id and the buttons.
                     OnPressSelectHat(LocalStorage.Instance.m_hatId);
                     StartAnimCamera();
                     m_root.ChangePreviewTank(m_root.SelectedVehicle);
@@ -167,7 +166,7 @@ namespace UI.Garage
 
                     m_charPlace.gameObject.SetActive(false);
                     m_parachute.gameObject.SetActive(true);
-                    OnPressSelectHat(LocalStorage.Instance.m_hatId);
+                    OnPressSelectParachute(LocalStorage.Instance.m_parachuteId);
 
                     StartAnimCamera();
                     m_root.ChangePreviewTank(m_root.SelectedVehicle);
@@ -435,10 +434,12 @@ namespace UI.Garage
         {
             m_selectCustomItemId = id;
 
-            // A negative id removes the hat from the preview and leaves the buttons unchanged.
+            // A negative id removes the hat from the preview and hides both buttons.
             if (id < 0)
             {
                 m_root.CurrVehicleView.SetHat(-1);
+                m_buyButton.gameObject.SetActive(false);
+                m_selectButton.gameObject.SetActive(false);
                 return;
             }
 
