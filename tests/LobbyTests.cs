@@ -223,7 +223,9 @@ public class LobbyTests
         Engine.Frames(6);
         Assert.Equal(1450, Server.Find("Hunter").money);
         Assert.True(Rc.Sales.medium_x20 && s.x2bonus.activeSelf);
-        OpenCoins(s);
+        s = Reload();
+        Assert.Equal(1450, Server.Find("Hunter").money);
+        dlg = OpenCoins(s);
         Assert.True(!dlg.pnlMedium_x20.activeSelf && dlg.pnlMedium_x15.activeSelf && !dlg.pnlMedium_x10.activeSelf);
     }
 

@@ -81,8 +81,7 @@ public class StoreTests
         Reception server = Reception.Start();
         rc.Connect("Player", null);
         Engine.Frames(2);
-        iap = Store(done);
-        iap.CompliteAllPurchase();
+        Store(done);
         Engine.Frames(2);
         Assert.Equal(1300, server.Find("Player").money);
         Assert.Empty(StoreStandIn.Pending);

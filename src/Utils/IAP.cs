@@ -181,7 +181,7 @@ namespace Utils
             {
                 if (product.hasReceipt)
                 {
-                    ProcessPurchase(new PurchaseEventArgs(product));
+                    m_controller.ConfirmPendingPurchase(product);
                 }
             }
         }

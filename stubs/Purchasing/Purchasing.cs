@@ -10,10 +10,10 @@ using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseFailureReason { PaymentDeclined }
+    public enum InitializationFailureReason { }
     public static class GooglePlay { public const string Name = "GooglePlay"; }
     public static class AppleAppStore { public const string Name = "AppleAppStore"; }
     public interface IPurchasingModule { }
@@ -80,7 +80,7 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        public PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
+        internal PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
         public Product purchasedProduct { get; }
     }
 
@@ -107,7 +107,7 @@ namespace UnityEngine.Purchasing
     /// <summary>
     /// The store's side. A paid purchase gets a receipt in Google Play's form, signed with this run's random key
     /// (the bytes GooglePlayTangle hands the validator), and stays pending until confirmed; a purchase left
-    /// pending is not re-delivered, its product carries the receipt again after the next Initialize.
+    /// pending reaches ProcessPurchase again once the next Initialize has finished.
     /// </summary>
     public static class StoreStandIn
     {
@@ -137,7 +137,13 @@ namespace UnityEngine.Purchasing
                               : new ProductMetadata(string.Empty, 0, currency);
                 return new Product(d, m, known) { receipt = s_pending.TryGetValue(d.id, out var r) ? r : null };
             }).ToArray();
-            Later(() => listener.OnInitialized(new Controller(listener, new ProductCollection(products)), new Extensions()));
+            Later(() =>
+            {
+                var controller = new Controller(listener, new ProductCollection(products));
+                listener.OnInitialized(controller, new Extensions());
+                foreach (var p in products.Where(p => p.hasReceipt))
+                    controller.Process(p);
+            });
         }
 
         static void Later(Action action)
@@ -188,9 +194,14 @@ namespace UnityEngine.Purchasing
                     }
                     var receipt = Receipt(p);
                     s_pending[p.definition.id] = p.receipt = alter == null ? receipt : alter(receipt);
-                    if (m_listener.ProcessPurchase(new PurchaseEventArgs(p)) == PurchaseProcessingResult.Complete)
-                        ConfirmPendingPurchase(p);
+                    Process(p);
                 });
+            }
+
+            internal void Process(Product p)
+            {
+                if (m_listener.ProcessPurchase(new PurchaseEventArgs(p)) == PurchaseProcessingResult.Complete)
+                    ConfirmPendingPurchase(p);
             }
 
             public void ConfirmPendingPurchase(Product p)

@@ -22,6 +22,9 @@ namespace Server
         public int starter_bundle;
         public List<int> rotate_bundles = new List<int>();
 
+        /// <summary>Store purchase tokens already credited: each credits once.</summary>
+        readonly HashSet<string> m_spentTokens = new HashSet<string>();
+
         static bool Pay(Account a, int iPrice, int iHard)
         {
             if ((iHard == 1 ? a.money : a.golds) < iPrice)
@@ -111,12 +114,12 @@ namespace Server
         }
 
         /// <summary>
-        /// A paid bundle (its store purchase token given) credits its money and items.
+        /// A paid bundle (its store purchase token given, and not spent before) credits its money and items.
         /// </summary>
         (EOpRet, object) On(Account a, Cl2Rc_TryBuyBundleMsg.Request r)
         {
             bundles row = StaticDb.Instance.bundles[r.m_iBundleId];
-            bool bOk = !string.IsNullOrEmpty(r.m_strPurchaseToken);
+            bool bOk = !string.IsNullOrEmpty(r.m_strPurchaseToken) && m_spentTokens.Add(r.m_strPurchaseToken);
             if (bOk)
             {
                 a.money += row.hard_money;
@@ -131,7 +134,7 @@ namespace Server
 
         /// <summary>
         /// No token: golds for money at s_goldPrices. A token: a paid store credit of the money its
-        /// hash holds for this session, or the winter hat for the starter pack.
+        /// hash holds for this session, or the winter hat for the starter pack, once a purchase token.
         /// </summary>
         (EOpRet, object) On(Account a, Cl2Sv_BuyGoldsMsg.Request r)
         {
@@ -145,7 +148,7 @@ namespace Server
             }
 
             int iMoney = Shop.GetMoneyFromHash(a.token, r.m_strToken);
-            response.m_bSuccess = iMoney > 0 && !string.IsNullOrEmpty(r.m_strPurchaseToken);
+            response.m_bSuccess = iMoney > 0 && !string.IsNullOrEmpty(r.m_strPurchaseToken) && m_spentTokens.Add(r.m_strPurchaseToken);
             if (response.m_bSuccess && iMoney == STARTER_PACK)
             {
                 response.m_iVehicleId = (int)Core.LocalStorage.ECustomItemId.WINTER_HAT;
