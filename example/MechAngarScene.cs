@@ -1,5 +1,6 @@
 // The lobby scene "MechAngar", as the editor would have saved it: SelectCharacterScreen with its pages,
 // the dialogs and views it and its children reference, and the lobby's panels. Dialogs start hidden.
+using System.Collections.Generic;
 using System.Linq;
 using UI;
 using UI.Clan;
@@ -50,6 +51,8 @@ public static class MechAngarScene
         s.m_changeNameDlg = Add<ChangeNameDlg>("ChangeNameDlg", t, false).transform;
         var custom = Add<CustomGameDlg>("CustomGameDlg", t, false);
         s.m_customGameDlg = custom.transform;
+        custom.m_cgMaxPlayers.AddOptions(new List<string> { "4", "8", "10" });
+        custom.m_cgMap.AddOptions(new List<string> { "Desert", "Winter" });
         s.m_clansDlg = Add<ClanDlg>("ClansDlg", t, false, c =>
         {
             // The row the top clans list copies waits, as a prefab would, under a hidden holder.
@@ -61,8 +64,9 @@ public static class MechAngarScene
             c.m_myClanPage = my.transform;
             c.m_createClanDlg = Add<CreateClanDlg>("CreateClanDlg", c.transform, false).transform;
         }).transform;
-        var box = Add<BuyVehicleDlg>("BuyVehicleDlg", t, false);
-        box.m_selectionEffect = Obj("SelectionEffect", box.transform, false).transform;
+        // The effect the box copies waits, as a prefab would, under a hidden holder.
+        var box = Add<BuyVehicleDlg>("BuyVehicleDlg", t, false,
+            b => b.m_selectionEffect = Obj("SelectionEffect", Obj("Templates", b.transform, false).transform, true).transform);
         Add<Button>("OpenBox", main).onClick.AddListener(() => box.gameObject.SetActive(true));
 
         SceneHelper.Fill(s);
