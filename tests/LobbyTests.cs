@@ -407,6 +407,7 @@ public class LobbyTests
         Assert.Contains(iBought, new[] { 1, 2, 4 });
         Assert.Equal("tank_body_" + iBought, view.m_bodyRenderer.materials[0].name);
         Assert.Null(box.m_pivots[0].GetComponentInChildren<TankView>());
+        Assert.True(On(box.transform.Find("SelectionEffect(Clone)")));
         Assert.False(On(box.m_playBtn));
         Engine.Seconds(1);
         Assert.True(On(box.m_playBtn));
