@@ -143,7 +143,6 @@ public static class Program
     static string Pointer(GameObject go, bool down)
     {
         PointerEventData data = new PointerEventData(null) { position = Input.mousePosition };
-        Input.SetMouseButton(0, down);
         if (down)
         {
             ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);

@@ -140,7 +140,7 @@ namespace Server
                 m_iAccountAgeSeconds = (int)(DateTime.Now - a.created).TotalSeconds,
                 m_iClanId = a.clan,
                 m_sales = a.sales,
-                m_friends = a.friends.Select(n => new FriendInfo { name = n, online = Find(n) != null && (Find(n).online || Find(n).Connected) }).ToList(),
+                m_friends = a.friends.Select(n => new FriendInfo { online = Find(n) != null && (Find(n).online || Find(n).Connected) }).ToList(),
                 m_unreadMessages = new List<string>(a.messages),
                 m_group = group != null && group.members.Contains(a.id) ? GroupState() : null,
             }));

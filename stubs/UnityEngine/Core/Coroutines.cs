@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float m_seconds;
@@ -91,7 +90,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour b, string method, float time, float rate) =>
             s_timers.Add(new Timer { owner = b, method = method, at = Engine.Now + time - 1e-6, rate = rate });
         internal static void CancelInvoke(MonoBehaviour b, string method) => s_timers.RemoveAll(t => t.owner == (object)b && (method == null || t.method == method));
-        internal static bool IsInvoking(MonoBehaviour b, string method) => s_timers.Any(t => t.owner == (object)b && t.method == method);
 
         internal static void RunInvokes()
         {

@@ -79,11 +79,6 @@ namespace UnityEngine
             list.AddRange(g.m_comps.OfType<T>());
             foreach (var ch in g.m_tr.m_children.ToList()) Collect(ch.gameObject, inactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = m_tr; t != null; t = t.m_parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
 
         /// <summary>Calls the named method, public or private, on every MonoBehaviour of this object.</summary>
         public void SendMessage(string methodName, object value = null)

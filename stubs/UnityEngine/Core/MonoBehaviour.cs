@@ -9,15 +9,10 @@ namespace UnityEngine
         internal bool m_awoken, m_onEnabled, m_started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
         public void StopAllCoroutines() => Coroutines.Stop(this, null);
 
         public void Invoke(string methodName, float time) => Coroutines.AddInvoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Coroutines.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
     }
 
     public class ScriptableObject : Object

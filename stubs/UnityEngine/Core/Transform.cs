@@ -44,8 +44,6 @@ namespace UnityEngine
         public Vector3 lossyScale => m_parent == null ? m_scale : Mul(m_parent.lossyScale, m_scale);
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Mul(lossyScale, p);
-        public void Rotate(Vector3 euler) => m_rot = m_rot * Quaternion.Euler(euler);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
         public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public Transform parent { get => m_parent; set => SetParent(value, true); }
@@ -93,10 +91,5 @@ namespace UnityEngine
     {
         RectTransform() { }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchoredPosition
-        {
-            get => new Vector2(localPosition.x, localPosition.y);
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
             public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
         static Data s_data;
@@ -41,10 +40,9 @@ namespace UnityEngine
 
         public static int GetInt(string key, int def = 0) => Get(D.Ints, key, def);
         public static float GetFloat(string key, float def = 0f) => Get(D.Floats, key, def);
-        public static string GetString(string key, string def = "") => Get(D.Strings, key, def);
         public static void SetInt(string key, int value) => Set(D.Ints, key, value);
         public static void SetFloat(string key, float value) => Set(D.Floats, key, value);
-        public static void DeleteKey(string key) { D.Ints.Remove(key); D.Floats.Remove(key); D.Strings.Remove(key); }
+        public static void DeleteKey(string key) { D.Ints.Remove(key); D.Floats.Remove(key); }
 
         public static void DeleteAll()
         {

@@ -30,8 +30,6 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) { m_params[name] = value; }
         public int GetInteger(string name) { return Get<int>(name); }
-        public void SetFloat(string name, float value) { m_params[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
         // A trigger is a bool that stays set until reset (no state machine consumes it here).
         public void SetTrigger(string name) { m_params[name] = true; }
         public void ResetTrigger(string name) { m_params[name] = false; }
@@ -42,10 +40,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        // Read by tests: how many times the system was started from a stop.
-        public int restartCount { get; private set; }
 
-        public void Play() { if (!isPlaying) restartCount++; isPlaying = true; }
+        public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
     }
 }

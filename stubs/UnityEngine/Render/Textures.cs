@@ -4,9 +4,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
+    public enum FilterMode { Bilinear }
+    public enum RenderTextureFormat { ARGB32 }
+    public enum RenderTextureReadWrite { Default }
 
     public class Texture : Object
     {

@@ -44,16 +44,12 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        [System.Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
         bool m_isOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
         {
             get { return m_isOn; }
-            set { if (m_isOn == value) return; m_isOn = value; onValueChanged.Invoke(value); }
+            set { m_isOn = value; }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -81,13 +77,8 @@ namespace UnityEngine.UI
             public OptionData(string text) { this.text = text; }
         }
 
-        [System.Serializable]
-        public class DropdownEvent : UnityEvent<int> { }
-
         int m_value;
-        public Text captionText;
         public List<OptionData> options = new List<OptionData>();
-        public DropdownEvent onValueChanged = new DropdownEvent();
 
         public int value
         {
@@ -95,21 +86,11 @@ namespace UnityEngine.UI
             set
             {
                 if (options.Count == 0) return;
-                value = Mathf.Clamp(value, 0, options.Count - 1);
-                if (m_value == value) return;
-                m_value = value;
-                RefreshShownValue();
-                onValueChanged.Invoke(value);
+                m_value = Mathf.Clamp(value, 0, options.Count - 1);
             }
         }
 
-        public void ClearOptions() { options.Clear(); m_value = 0; RefreshShownValue(); }
-        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
-        public void AddOptions(List<string> list) { foreach (var s in list) options.Add(new OptionData(s)); RefreshShownValue(); }
-
-        public void RefreshShownValue()
-        {
-            if (captionText != null) captionText.text = options.Count > 0 ? options[m_value].text : "";
-        }
+        public void ClearOptions() { options.Clear(); m_value = 0; }
+        public void AddOptions(List<string> list) { foreach (var s in list) options.Add(new OptionData(s)); }
     }
 }

@@ -46,7 +46,6 @@ namespace MMO.Common.NetData
 
     public class FriendInfo
     {
-        public string name;
         public bool online;
     }
 
