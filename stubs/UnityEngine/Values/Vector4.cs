@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Vector4 (4D vector value type, with Unity's conversions to and from Vector2/Vector3).
+// Stands in for UnityEngine.Vector4 (4D vector value type, with Unity's conversions from Vector2/Vector3).
 using System.Globalization;
 
 namespace UnityEngine
@@ -16,9 +16,7 @@ namespace UnityEngine
         public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
 
         public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0);
-        public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
         public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0, 0);
-        public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
 
         public bool Equals(Vector4 o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
         public override bool Equals(object o) => o is Vector4 v && Equals(v);
