@@ -55,11 +55,6 @@ namespace Core
             return RemoteSettings.GetBool("AppleReviewMode_v" + Application.version);
         }
 
-        static Game()
-        {
-            Engine.Resetting += () => s_instance = null;
-        }
-
         public static Game Instance
         {
             get

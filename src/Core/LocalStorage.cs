@@ -25,11 +25,6 @@ namespace Core
         public int m_parachuteId;
         public int m_selectedMech;
 
-        static LocalStorage()
-        {
-            Engine.Resetting += () => s_instance = null;
-        }
-
         public static LocalStorage Instance
         {
             get

@@ -14,11 +14,6 @@ namespace MMO.Client.Unity
     {
         public static NetGame Instance { get; private set; }
 
-        static NetGame()
-        {
-            Engine.Resetting += () => Instance = null;
-        }
-
         public NetGame()
         {
             Instance = this;

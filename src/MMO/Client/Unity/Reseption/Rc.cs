@@ -50,11 +50,6 @@ namespace MMO.Client.Unity.Reseption
         public event Action<Rc2Cl_QuestionTask> OnServerQuestionTask;
         public event Action<Rc2Cl_ChangeGroupState> OnChangeGroupState;
 
-        static Rc()
-        {
-            Engine.Resetting += () => { if (Instance != null) Instance.Disconnect(); Instance = null; };
-        }
-
         public Rc()
         {
             Instance = this;
