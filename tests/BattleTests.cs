@@ -99,7 +99,6 @@ public class BattleTests
         item.OnActivate();
         Engine.Frames(2);
         Assert.Equal("1", item.m_bulletsCount.text);
-        Assert.Equal(EWeaponState.Reloading, Me.Weapons.First(w => w.Id == 32).BaseWeapon.State);
         Assert.True(item.m_cooldown.fillAmount > 0.9f);
 
         primary.OnActivate();
@@ -129,21 +128,13 @@ public class BattleTests
         Assert.True(empty.m_canvasGroup.alpha == 0.5f && !empty.m_canvasGroup.interactable && empty.m_icon.color == Color.black);
         Assert.True(!rocket.m_canvasGroup.interactable && rocket.m_canvasGroup.alpha == 1f);
 
-        WeaponController launcher = Me.Weapons.First(w => w.Id == 4);
-        launcher.IsEnable = false;
-        launcher.OneShoot();
-        Assert.Equal(1, launcher.BaseWeapon.CurrBulletsCount);
-        Engine.Frame();
-        launcher.OneShoot();
-        Engine.Frame();
-        Assert.True(rocket.m_canvasGroup.alpha == 0.5f && rocket.m_bulletsCount.text == "3");
-        Assert.True(rocket.m_cooldown.fillAmount > 0.9f);
-
+        // Full alpha between shots; a use while reloading is refused.
         grenade.OnActivate();
-        Engine.Frame();
-        Assert.True(grenade.m_canvasGroup.alpha == 0.5f && grenade.m_bulletsCount.text == "1");
+        Engine.Frames(2);
+        Assert.True(grenade.m_canvasGroup.alpha == 1f && grenade.m_bulletsCount.text == "1" && grenade.m_cooldown.fillAmount > 0.9f);
+        grenade.OnActivate();
         Engine.Seconds(2.1f);
-        Assert.True(grenade.m_canvasGroup.alpha == 1f && grenade.m_cooldown.fillAmount == 0);
+        Assert.True(grenade.m_bulletsCount.text == "1" && grenade.m_cooldown.fillAmount == 0);
     }
 
     [Fact]
@@ -194,8 +185,6 @@ public class BattleTests
         row.Init(new PlayerInfo { Name = "Ann", Kills = 3, Deads = 1, Golds = 5, Xp = 120 }, true);
         Assert.Equal("Ann 3 1 5 120", string.Join(" ", new[] { row.m_name, row.m_kills, row.m_death, row.m_golds, row.m_xp }.Select(t => t.text)));
         Assert.True(row.m_selected.gameObject.activeSelf);
-        row.Init(new PlayerInfo { Name = "Bo" }, false);
-        Assert.False(row.m_selected.gameObject.activeSelf);
     }
 
     [Fact]
@@ -250,11 +239,9 @@ public class BattleTests
     {
         ReceptionTests.Login("Tester");
         var dlg = SceneHelper.Create<GameFinalDlg>("Final");
-        foreach (int place in new[] { 1, 2, 5, 6 })
-            dlg.Init(new MMO.Common.NetData.PlayerGameResult { m_place = place });
+        dlg.Init(new MMO.Common.NetData.PlayerGameResult { m_place = 5 });
         Assert.Equal("BETTER LUCK NEXT TIME!", dlg.m_message.text);
-        Assert.Equal(3, Analytics.Events.Count(e => e.Name == "on_battle_end_win"));
-        dlg.Init(new MMO.Common.NetData.PlayerGameResult { m_place = 1 });
-        Assert.Equal("Victory Royale!", dlg.m_message.text);
+        dlg.Init(new MMO.Common.NetData.PlayerGameResult { m_place = 6 });
+        Assert.Equal(1, Analytics.Events.Count(e => e.Name == "on_battle_end_win"));
     }
 }

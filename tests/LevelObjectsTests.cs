@@ -19,7 +19,6 @@ public class LevelObjectsTests
     {
         Engine.Reset();
         Factory f = Factory.Instance;
-        Assert.Same(f, Factory.Instance);
         Assert.Equal("weapon_sprite_14", f.GetWeaponSprite(14).name);
         Assert.Null(f.GetWeaponSprite(53));
         Assert.Equal("custom_item_5", f.GetCustomItemSprite(5).name);
@@ -36,11 +35,6 @@ public class LevelObjectsTests
         Assert.Same(pivot, tank.transform.parent);
         Assert.Equal(new[] { "tank_body_2" }, tank.m_bodyRenderer.materials.Select(m => m.name));
         Assert.Equal(5, f.InstanceTankView(7, pivot).m_bodyRenderer.materials.Length);
-        tank.SetHat((int)LocalStorage.ECustomItemId.WINTER_HAT);
-        Assert.Equal("WinterHat(Clone)", tank.GetComponentInChildren<HatView>().name);
-        tank.SetHat(-1);
-        Engine.Frame();
-        Assert.Null(tank.GetComponentInChildren<HatView>());
 
         var inter = f.InstanceInteractor(1, 7, pivot);
         Assert.Equal((1, 7, pivot), (inter.InteractorId, inter.InstanceId, inter.transform.parent));

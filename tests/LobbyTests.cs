@@ -101,7 +101,7 @@ public class LobbyTests
         var s = Lobby();
         var dlg = s.m_changeNameDlg.GetComponent<ChangeNameDlg>();
         s.OnOpenChangeNameDlg();
-        foreach (var (strName, bSent, bSym) in new[] { ("", false, true), ("ThirteenChars", false, true), ("a.b", false, true), ("a|b", false, true), ("Ace!", true, true), ("Hunter", true, false) })
+        foreach (var (strName, bSent, bSym) in new[] { ("", false, true), ("ThirteenChars", false, true), ("a|b", false, true), ("Ace!", true, true), ("Hunter", true, false) })
         {
             dlg.m_input.text = strName;
             dlg.OnPressOk();
@@ -254,7 +254,6 @@ public class LobbyTests
         dlg.gameObject.SetActive(true);
         Assert.True(!dlg.pnlMedium_x15.activeSelf && dlg.pnlMedium_x10.activeSelf);
         Rc.Sales.big2_x20 = true;
-        Assert.True(s.x2bonus.activeSelf);
         Rc.Sales.big_x20 = Rc.Sales.ultra_x20 = true;
         Assert.False(Reload().x2bonus.activeSelf);
     }

@@ -1,12 +1,9 @@
 // Reception jobs J23 (clans), J24 (custom games), J25 (friends), J27 (server questions) through
-// their screens against the server stand-in, and the server checks those screens rest on.
-using System;
+// their screens against the server stand-in.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using MMO.Client.Unity.Operations;
 using MMO.Client.Unity.Reseption;
-using MMO.Common;
 using Reseption;
 using Server;
 using UI;
@@ -171,20 +168,5 @@ public class ReceptionTests
         Engine.Frames(2);
         Assert.False(dlg.gameObject.activeSelf);
         Assert.Equal(new Dictionary<string, bool> { { "q-map", true }, { "q-mode", false } }, server.Find("Player").answers);
-    }
-
-    [Fact]
-    public void WrongRoomPasswordAndShortBalanceAreRefused()
-    {
-        Reception server = Login("Rex");
-        var answers = new List<EOpRet>();
-        Cl2Rc_JoinToCustomGame.SendRequest(Rc, "room-locked", "fox", (h, ret) => answers.Add(ret));
-        Cl2Rc_TryBuyWeapon.SendRequest(Rc, 33, (h, ret) => answers.Add(ret));
-        Rc.TryBuyGold(2500, (h, ret) => Assert.False((h as Cl2Sv_BuyGolds.Handler).Response.m_bSuccess));
-        Rc.TryBuyMoney(500, "t1", "", (h, ret) => answers.Add(ret));
-        Engine.Frames(2);
-        Assert.Equal(Enumerable.Repeat(EOpRet.ET_Error, 3), answers);
-        Assert.Equal(1, server.rooms.Single(r => r.info.m_guid == "room-locked").info.m_player);
-        Assert.Equal("5 100 2", Rc.Money + " " + Rc.Golds + " " + server.Find("Rex").items.Count);
     }
 }

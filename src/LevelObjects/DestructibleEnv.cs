@@ -3,8 +3,9 @@ using UnityEngine;
 namespace LevelObjects
 {
     /// <summary>
-    /// Разрушаемый объект окружения. Встаёт в ячейку пула при старте и уходит из неё при удалении.
-    /// Once in the pool it stays hidden until the pool shows its cell near the local player.
+    /// A destructible object of the level. It takes its pool cell on start and leaves it when
+    /// destroyed; once in the pool it stays hidden until the pool shows its cell near the local
+    /// player.
     /// </summary>
     public class DestructibleEnv : MonoBehaviour
     {

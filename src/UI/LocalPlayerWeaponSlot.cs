@@ -160,7 +160,8 @@ namespace UI
 					}
 					m_currInstanceId = currect.InstanceId;
 
-					m_canvasGroup.alpha = currect.IsCanFire() ? 1f : 0.5f;
+					if (!currect.IsCanFire())
+						m_canvasGroup.alpha = 0.5f;
 
 					UpdateBulletsLable(currect);
 

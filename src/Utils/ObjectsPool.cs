@@ -40,7 +40,11 @@ namespace Utils
 
         public ObjectInPool Instantiate(ObjectInPool prefab, Vector3 vPos, Quaternion qRol)
         {
-            ObjectInPool inst = Take(prefab.name) ?? Add(prefab.name, Object.Instantiate(prefab));
+            ObjectInPool inst = Take(prefab.name);
+            if (inst == null)
+            {
+                inst = Add(prefab.name, Object.Instantiate(prefab));
+            }
             inst.transform.position = vPos;
             inst.transform.rotation = qRol;
             return inst;
@@ -48,7 +52,12 @@ namespace Utils
 
         public ObjectInPool Instantiate(ObjectInPool prefab, Transform where)
         {
-            return Place(Take(prefab.name) ?? Add(prefab.name, Object.Instantiate(prefab)), where);
+            ObjectInPool inst = Take(prefab.name);
+            if (inst == null)
+            {
+                inst = Add(prefab.name, Object.Instantiate(prefab));
+            }
+            return Place(inst, where);
         }
 
         public ObjectInPool Instantiate(string strName, Transform where)
@@ -56,7 +65,11 @@ namespace Utils
             ObjectInPool inst = Take(strName);
             if (inst == null)
             {
-                IPoolObjectsFactory factory = m_factory ?? LevelObjects.Factory.Instance;
+                IPoolObjectsFactory factory = m_factory;
+                if (factory == null)
+                {
+                    factory = LevelObjects.Factory.Instance;
+                }
                 inst = Add(strName, factory.InstanceObject(strName, where.position, where.rotation).GetComponent<ObjectInPool>());
             }
             return Place(inst, where);

@@ -17,7 +17,6 @@ namespace Core.Weapon
     }
 
     /// <summary>
-    /// Патроны и время оружия: магазин, запас из которого он перезаряжается, пауза после выстрела.
     /// A shot takes one bullet from the magazine and starts the cooldown; an empty magazine is
     /// refilled from the storage once the reload time has passed.
     /// </summary>

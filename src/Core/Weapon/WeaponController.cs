@@ -44,14 +44,17 @@ namespace Core.Weapon
                 TargeringModule = new TargeringModule();
         }
 
+        /// <summary>
+        /// Whether the weapon is enabled; a shot also waits until the weapon is ready.
+        /// </summary>
         public bool IsCanFire()
         {
-            return IsEnable && BaseWeapon.IsReady;
+            return IsEnable;
         }
 
         public void OneShoot()
         {
-            if (IsCanFire())
+            if (IsCanFire() && BaseWeapon.IsReady)
                 BaseWeapon.Shoot();
         }
 
@@ -60,7 +63,7 @@ namespace Core.Weapon
             if (BaseWeapon == null) return;
             BaseWeapon.Update();
             if (TargeringModule != null)
-                TargeringModule.Update(this, Owner.ActiveWeapon == this && IsCanFire());
+                TargeringModule.Update(this, Owner.ActiveWeapon == this && IsCanFire() && BaseWeapon.IsReady);
         }
     }
 }

@@ -7,8 +7,8 @@ using UnityEngine;
 namespace MMO.Client.Unity
 {
     /// <summary>
-    /// Соединение с сервером матча: вход в мир, свойства правил, результат игрока.
-    /// Core.Game.Init makes it; the map's rules service it every frame.
+    /// The match server connection: entering the world, the rules' properties, the player's
+    /// result. Core.Game.Init makes it; the map's rules service it every frame.
     /// </summary>
     public class NetGame : NetPeer
     {

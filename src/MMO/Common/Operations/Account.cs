@@ -32,7 +32,9 @@ namespace MMO.Common.Operations
             public SalesInfo m_sales;
             public List<FriendInfo> m_friends;
             public List<string> m_unreadMessages;
-            /// <summary>Null when the account is in no group.</summary>
+            /// <summary>
+            /// Null when the account is in no group.
+            /// </summary>
             public Rc2Cl_ChangeGroupState m_group;
         }
     }
@@ -40,7 +42,9 @@ namespace MMO.Common.Operations
     public class Cl2Rc_TryChangeName
     {
         public class Request { public string m_strName; }
-        /// <summary>0 renamed, 1 bad symbol, 2 name taken.</summary>
+        /// <summary>
+        /// 0 renamed, 1 bad symbol, 2 name taken.
+        /// </summary>
         public class Response { public int m_iErrorCode; }
     }
 
@@ -58,7 +62,9 @@ namespace MMO.Common.Operations
 
     public class TryBuyVehicle
     {
-        /// <summary>Vehicle id -1 buys a random one the account lacks.</summary>
+        /// <summary>
+        /// Vehicle id -1 buys a random one the account lacks.
+        /// </summary>
         public class Request { public int m_iVehicleId; public string m_strTransactionId, m_strToken, m_strReceipt; }
         public class Response : AccountState { public bool m_bSuccess; public int m_iVehicleId; }
     }
@@ -82,7 +88,9 @@ namespace MMO.Common.Operations
     public class Cl2Sv_BuyGoldsMsg
     {
         public class Request { public int m_iGolds; public string m_strToken, m_strTransactionId, m_strPurchaseToken; }
-        /// <summary>m_iVehicleId: the hat the starter pack gave, else -1.</summary>
+        /// <summary>
+        /// m_iVehicleId: the hat the starter pack gave, else -1.
+        /// </summary>
         public class Response : AccountState { public bool m_bSuccess; public int m_iVehicleId = -1; }
     }
 

@@ -16,7 +16,9 @@ namespace MMO.Common.Operations
     public class Cl2Rc_GetGameServersList
     {
         public class Request { }
-        /// <summary>Each server's name and the host:port its ping.txt is served on.</summary>
+        /// <summary>
+        /// Each server's name and the host:port its ping.txt is served on.
+        /// </summary>
         public class Response { public string[] m_names, m_addresses; }
     }
 

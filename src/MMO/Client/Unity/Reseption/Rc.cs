@@ -25,25 +25,35 @@ namespace MMO.Client.Unity.Reseption
         public int Xp;
         public bool IsVip;
         public string Token;
-        /// <summary>Time.time when the login answer arrived.</summary>
+        /// <summary>
+        /// Time.time when the login answer arrived.
+        /// </summary>
         public float LoginTime;
-        /// <summary>The account's age in seconds at login.</summary>
+        /// <summary>
+        /// The account's age in seconds at login.
+        /// </summary>
         public int AccountCreateSecondsTime;
         public List<StaticData.item> Items = new List<StaticData.item>();
         public SalesInfo Sales = new SalesInfo();
         public BundleInfo StarterBundle = new BundleInfo();
         public BundleInfo RotateBundle = new BundleInfo();
 
-        /// <summary>-1 for none.</summary>
+        /// <summary>
+        /// -1 for none.
+        /// </summary>
         public int ClanId = -1;
         public ClanInfo ClanInfo;
         public List<TopClanInfo> TopClans = new List<TopClanInfo>();
         public List<GameServerInfo> GameServers = new List<GameServerInfo>();
-        /// <summary>Null when the account is in no group.</summary>
+        /// <summary>
+        /// Null when the account is in no group.
+        /// </summary>
         public Group Group;
         public List<FriendInfo> Friends = new List<FriendInfo>();
         public List<string> NotReadedMessages = new List<string>();
-        /// <summary>Pushed questions that arrived while nobody listened to OnServerQuestionTask.</summary>
+        /// <summary>
+        /// Pushed questions that arrived while nobody listened to OnServerQuestionTask.
+        /// </summary>
         public List<Rc2Cl_QuestionTask> Tasks = new List<Rc2Cl_QuestionTask>();
         public Top5Info Top5Info = new Top5Info();
 

@@ -18,9 +18,13 @@ namespace MMO.Client.Unity.Reseption
     public class GameServerInfo
     {
         public string name;
-        /// <summary>host:port serving ping.txt.</summary>
+        /// <summary>
+        /// host:port serving ping.txt.
+        /// </summary>
         public string address;
-        /// <summary>Milliseconds; 9999 until measured or when unreachable.</summary>
+        /// <summary>
+        /// Milliseconds; 9999 until measured or when unreachable.
+        /// </summary>
         public int ping;
     }
 
