@@ -42,8 +42,8 @@ public class BundleDlg : MonoBehaviour
 
     /// <summary>
     /// The price needs the store to be initialised, so if it is not ready yet the label is filled
-    /// once init reports success. A new handler is added on each enable while the store is not
-    /// ready.
+    /// once init reports success; the handler is taken off first, so repeated enables keep a
+    /// single one.
     /// </summary>
     private void OnEnable()
     {
@@ -58,14 +58,22 @@ public class BundleDlg : MonoBehaviour
         }
         else
         {
-            IAP.Instance.onInitComplite += (s) =>
-            {
-                if (s)
-                {
-                    price.text = IAP.Instance.GetPrice(m_bundleData.store_id.Value);
-                }
-            };
+            IAP.Instance.onInitComplite -= OnInitComplite;
+            IAP.Instance.onInitComplite += OnInitComplite;
         }
+    }
+
+    void OnInitComplite(bool s)
+    {
+        if (s)
+        {
+            price.text = IAP.Instance.GetPrice(m_bundleData.store_id.Value);
+        }
+    }
+
+    void OnDestroy()
+    {
+        IAP.Instance.onInitComplite -= OnInitComplite;
     }
 
     /// <summary>
@@ -91,10 +99,10 @@ public class BundleDlg : MonoBehaviour
             m_bundleData = StaticDb.Instance.bundles[bundleID];
             name.text = m_bundleData.name.Value;
             m_end = endtime;
-            // Hours only, so days are dropped: 1 day 2 h 5 m left shows as "02h 05m 00s". A past
-            // end time gives negative parts.
-            TimeSpan timeout = m_end.Subtract(DateTime.Now);
-            timer.text = timeout.Hours.ToString("D2") + "h " + timeout.Minutes.ToString("D2") + "m " + timeout.Seconds.ToString("D2") + "s";
+            // Days count into the hours: 1 day 2 h 5 m left shows as "26h 05m 00s". A past end
+            // time shows zero.
+            TimeSpan timeout = m_end > DateTime.Now ? m_end.Subtract(DateTime.Now) : TimeSpan.Zero;
+            timer.text = ((int)timeout.TotalHours).ToString("D2") + "h " + timeout.Minutes.ToString("D2") + "m " + timeout.Seconds.ToString("D2") + "s";
 
             bundledlg_item copy;
             // Currency rows hide the price icon and strike price and show the amount as the row's
@@ -242,8 +250,8 @@ public class BundleDlg : MonoBehaviour
 
     void SecUpdate()
     {
-        TimeSpan timeout = m_end.Subtract(System.DateTime.Now);
-        timer.text = timeout.Hours.ToString("D2") + "h " + timeout.Minutes.ToString("D2") + "m " + timeout.Seconds.ToString("D2") + "s";
+        TimeSpan timeout = m_end > System.DateTime.Now ? m_end.Subtract(System.DateTime.Now) : TimeSpan.Zero;
+        timer.text = ((int)timeout.TotalHours).ToString("D2") + "h " + timeout.Minutes.ToString("D2") + "m " + timeout.Seconds.ToString("D2") + "s";
     }
 
     /// <summary>

@@ -51,10 +51,10 @@ public class bundle_item : MonoBehaviour
 		image.sprite = LevelObjects.Factory.Instance.GetBundleSprite(id);
 		name.text = StaticDb.Instance.bundles[id].name;
 
-		// Only hours, minutes and seconds are shown, so days are dropped, for example 1 day 2
-		// hours shows "02h"; after the end time the parts become negative.
-		TimeSpan tick = m_endtime.Subtract(DateTime.Now);
-		timer.text = tick.Hours.ToString("D2") + "h " + tick.Minutes.ToString("D2") + "m " + tick.Seconds.ToString("D2") + "s";
+		// Days count into the hours, for example 1 day 2 hours shows "26h"; after the end time
+		// it shows zero.
+		TimeSpan tick = m_endtime > DateTime.Now ? m_endtime.Subtract(DateTime.Now) : TimeSpan.Zero;
+		timer.text = ((int)tick.TotalHours).ToString("D2") + "h " + tick.Minutes.ToString("D2") + "m " + tick.Seconds.ToString("D2") + "s";
 		gameObject.SetActive(true);
 
 		// The timer text is refreshed once per second, starting 0.1 seconds after Init.
@@ -63,8 +63,8 @@ public class bundle_item : MonoBehaviour
 
 	void SecUpdate()
 	{
-		TimeSpan tick = m_endtime.Subtract(DateTime.Now);
-		timer.text = tick.Hours.ToString("D2") + "h " + tick.Minutes.ToString("D2") + "m " + tick.Seconds.ToString("D2") + "s";
+		TimeSpan tick = m_endtime > DateTime.Now ? m_endtime.Subtract(DateTime.Now) : TimeSpan.Zero;
+		timer.text = ((int)tick.TotalHours).ToString("D2") + "h " + tick.Minutes.ToString("D2") + "m " + tick.Seconds.ToString("D2") + "s";
 	}
 
 	public void OnClick()

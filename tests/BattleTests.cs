@@ -135,6 +135,14 @@ public class BattleTests
         grenade.OnActivate();
         Engine.Seconds(2.1f);
         Assert.True(grenade.m_bulletsCount.text == "1" && grenade.m_cooldown.fillAmount == 0);
+
+        // Used up, then the same weapon gets ammo again: the slot shows it again.
+        grenade.OnActivate();
+        Engine.Frames(2);
+        Assert.True(grenade.m_icon.color == Color.black && !grenade.m_dropWeapon.gameObject.activeSelf);
+        Me.Weapons.First(w => w != null && w.Slot.Type == ESlotType.GRENADE).BaseWeapon.StorageBulletsCount = 1;
+        Engine.Frames(2);
+        Assert.True(grenade.m_icon.color == Color.white && grenade.m_dropWeapon.gameObject.activeSelf && grenade.m_bulletsCount.text == "1");
     }
 
     [Fact]

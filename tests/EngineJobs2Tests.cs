@@ -78,5 +78,9 @@ public class EngineJobs2Tests
         Assert.Equal(Screen.width, shown.width);
         Assert.Same(shown, Graphics.LastDestination);
         Assert.Equal(2 + blur.iterations, Graphics.BlitCount);
+        blur.gameObject.SetActive(false);
+        blur.gameObject.SetActive(true);
+        Engine.Frame();
+        Assert.True(shown == null && blur.m_target.texture != null);
     }
 }

@@ -92,6 +92,10 @@ public class EngineJobsTests
         j.OnPointerUp(Pointer(0, 0));
         Engine.Frame();
         Assert.True(Joystick.GetValue("J5.move") == Vector4.zero);
+        j.m_bReturn = false;                               // not returning: the unit direction
+        j.OnPointerDown(Pointer(30, 40));
+        Engine.Frame();
+        Assert.True(Joystick.GetValue("J5.move") == new Vector4(0.6f, 0.8f, 0, 0));
 
         p.SwitchEditMode();
         p.OnPointerDown(Pointer(-200, -100));
@@ -107,6 +111,10 @@ public class EngineJobsTests
         Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(70, 80) });
         Engine.Frame();
         Assert.True(Joystick.GetValue("J5.tap") == new Vector4(70, 80, 1, -1));
+        p.OnPointerDown(Pointer(10, 20, 1));               // finger 0 lifted: finger 1 is the first touch
+        Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(10, 20) });
+        Engine.Frame();
+        Assert.True(Joystick.GetValue("J5.tap") == new Vector4(10, 20, 1, -1));
     }
 
     [Fact]

@@ -355,6 +355,8 @@ public class LobbyTests
         g.OnPressOpenHats();
         Assert.False(On(g.m_buyButton));
         g.OnPressOpenSkins();
+        Engine.Frame();
+        Assert.True(On(g.m_buyButton));
         g.OnPressNext();
         Engine.Frame();
         Assert.False(On(g.m_buyButton));
@@ -429,6 +431,15 @@ public class LobbyTests
         e.OnBuyArmor();
         Engine.Frames(2);
         Assert.Equal(("1", "<color=#60F81C>You’re all set!</color>"), (e.m_countHelmet.text, e.m_message.text));
+
+        // A used-up heal shows its price again and can be bought.
+        Server.Find("Player").items.First(i => !i.weapon_id.IsNull && i.weapon_id.Value == 32).count = 0;
+        e.OnBuyMine();
+        Engine.Frames(2);
+        Assert.True(On(e.m_priceHeal) && !On(e.m_countHeal));
+        e.OnBuyHeal();
+        Engine.Frames(2);
+        Assert.Equal(1, Count("Player", 32));
 
         RemoteSettings.Set("EquipEnable", false);
         Reload();

@@ -110,9 +110,9 @@ namespace LevelObjects
             int iX = (int)(vPlayerPos.x) / iCellSize;
             int iY = (int)(vPlayerPos.z) / iCellSize;
 
-            // First, every cell that was active last pass and is now out of range is turned off.
-            // Cells still in range are re-enabled in the second loop, so nothing flickers.
-            foreach ( Cell cell in m_arCurrFrameActiveCells )
+            // First, every cell that is out of range is turned off, including cells added far away
+            // that were never shown. Cells in range are enabled in the second loop.
+            foreach ( Cell cell in m_arActiveCells )
             {
                 int x = cell.x - iX;
                 int y = cell.y - iY;

@@ -270,9 +270,9 @@ namespace LevelObjects
             // The id selects one of the body's materials and the renderer keeps only that one. For
             // example, id 2 with 4 materials leaves material 2 alone. If the id is out of range,
             // all materials are kept.
-            if (iId < tank.m_bodyRenderer.materials.Length)
+            if (iId < tank.m_bodyRenderer.sharedMaterials.Length)
             {
-                Material mat = tank.m_bodyRenderer.materials[iId];
+                Material mat = tank.m_bodyRenderer.sharedMaterials[iId];
                 tank.m_bodyRenderer.materials = new Material[1];
                 tank.m_bodyRenderer.material = mat;
             }

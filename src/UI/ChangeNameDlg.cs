@@ -53,6 +53,12 @@ namespace UI
         void OnTryChangeNameResult(IOperationHandler handler, EOpRet opRet)
         {
             OnEnable();
+            // A failed or unanswered request carries no response, so it only resets the dialog.
+            if (opRet != EOpRet.Ok)
+            {
+                return;
+            }
+
             var op = handler as Cl2Rc_TryChangeName.Handler;
             // Code 0 is success, 1 shows the invalid symbol error, 2 the invalid name error; other
             // codes only reset the dialog.

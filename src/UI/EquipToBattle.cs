@@ -180,11 +180,15 @@ namespace UI
 
         void UpdateItems()
         {
-            // Counters start hidden each call and are shown again only for items with a positive
-            // count.
+            // Counters start hidden and prices shown each call; an item with a positive count
+            // shows its counter and hides its price again, so a used-up item can be bought again.
             m_countHeal.gameObject.SetActive(false);
             m_countArmor.gameObject.SetActive(false);
             m_countHelmet.gameObject.SetActive(false);
+            m_priceHeal.gameObject.SetActive(true);
+            m_priceArmor.gameObject.SetActive(true);
+            m_priceHelmet.gameObject.SetActive(true);
+            m_priceMine.gameObject.SetActive(true);
 
             foreach (var item in Reseption.RcClient.Instance.Rc.Items)
             {

@@ -129,9 +129,11 @@ namespace UI
 				}
 
 				// An empty or missing slot is dimmed, made non-interactive and its drop button
-				// hidden; a weapon with 0 loaded and 0 stored counts as empty.
+				// hidden; a weapon with 0 loaded and 0 stored counts as empty. The instance is
+				// forgotten, so the same weapon is shown again once it gets ammo.
 				if (currect == null || currect.BaseWeapon.CurrBulletsCount + currect.BaseWeapon.StorageBulletsCount == 0)
 				{
+					m_currInstanceId = -1;
 					m_canvasGroup.alpha = 0.5f;
 					m_canvasGroup.interactable = false;
 					m_icon.color = Color.black;
@@ -162,6 +164,8 @@ namespace UI
 
 					if (!currect.IsCanFire())
 						m_canvasGroup.alpha = 0.5f;
+					else
+						m_canvasGroup.alpha = 1f;
 
 					UpdateBulletsLable(currect);
 

@@ -34,7 +34,8 @@ namespace UI
 
         public void OnPressBuy()
         {
-            // Adds a handler on every press, so repeated presses add duplicate callbacks.
+            // The handler is taken off first, so repeated presses keep a single callback.
+            m_inapp.onOperationComplete -= OnCompeteBuy;
             m_inapp.onOperationComplete += OnCompeteBuy;
             m_inapp.TryBuy(m_productName);
         }
@@ -94,14 +95,10 @@ namespace UI
             }
             else
             {
-                // IAP is not ready yet, so the price fills in once init succeeds.
-                m_inapp.onInitComplite += (sucess) => 
-                {
-                    if(sucess)
-                    {
-                        m_price.text = m_inapp.GetPrice(m_productName);
-                    } 
-                };
+                // IAP is not ready yet, so the price fills in once init succeeds; the handler is
+                // taken off first, so repeated enables keep a single one.
+                m_inapp.onInitComplite -= OnInitComplite;
+                m_inapp.onInitComplite += OnInitComplite;
             }
 
             if (m_packType == ESalePackType.STARTER_PACK)
@@ -130,6 +127,20 @@ namespace UI
             }
 
             StartCoroutine(AnimateTimer());
+        }
+
+        private void OnInitComplite(bool sucess)
+        {
+            if(sucess)
+            {
+                m_price.text = m_inapp.GetPrice(m_productName);
+            }
+        }
+
+        private void OnDestroy()
+        {
+            IAP.Instance.onOperationComplete -= OnCompeteBuy;
+            IAP.Instance.onInitComplite -= OnInitComplite;
         }
 
         /// <summary>

@@ -73,9 +73,9 @@ namespace UI
                 item.m_xp.text = "-";
             }
             
-            // Rows near the player fill only when the entry above has xp. Entries with zero xp
-            // count as empty.
-            if (RcClient.Instance.Rc.Top5Info.RelativeTop.xp > 0)
+            // The player's own row fills whenever there is one; the rows above and below only
+            // when they have xp, since zero xp marks an empty entry.
+            if (RcClient.Instance.Rc.Top5Info.MyPos != null)
             {
                 if(RcClient.Instance.Rc.Top5Info.RelativeTop.xp > 0)
                 {

@@ -51,8 +51,8 @@ namespace Utils
             backBuffer.ReadPixels(textureRect, 0, 0);
             backBuffer.Apply();
 
-            // A new RenderTexture is made each time the object is enabled; the previous texture is
-            // replaced.
+            // A new RenderTexture is made each time the object is enabled; the previous one is
+            // destroyed below when it is replaced.
             RenderTexture rt = new RenderTexture(width, height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
             rt.filterMode = FilterMode.Bilinear;
 
@@ -61,6 +61,10 @@ namespace Utils
             // The CPU copy is needed only for the blur pass.
             Destroy(backBuffer);
 
+            if (m_target.texture is RenderTexture)
+            {
+                Destroy(m_target.texture);
+            }
             m_target.texture = rt;
             m_target.enabled = true;
             m_childrens.alpha = 1;

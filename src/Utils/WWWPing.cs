@@ -30,6 +30,7 @@ namespace Utils {
 				// frame of delay.
 				Ping = (int)((Time.time - startTime ) * 1000);
 			}
+			www.Dispose();
 			IsDone = true;
 		}
 	}

@@ -50,8 +50,7 @@ namespace Win32
         {
             get
             {
-                // Reading Duration overwrites stopTime, so a value set by Stop is lost.
-                QueryPerformanceCounter(out stopTime);
+                // Measured from Start to the last Stop.
                 // Ticks divided by ticks per second. Example: 3,000,000 ticks at 10,000,000 per
                 // second is 0.3 s.
                 return (double)(stopTime - startTime) / (double)freq;

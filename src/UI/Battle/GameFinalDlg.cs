@@ -86,16 +86,15 @@ public class GameFinalDlg : MonoBehaviour {
 
 	IEnumerator PostScreenshot()
 	{
-		// The timestamp is formatted twice, so if the second changes between the two calls the
-		// shared path differs from the file that was written.
+		// The capture is written under the shared path's own file name, so both name one file.
 		var fileName = Application.persistentDataPath + "/URB" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png";
-		ScreenCapture.CaptureScreenshot("URB" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png");
+		ScreenCapture.CaptureScreenshot(System.IO.Path.GetFileName(fileName));
 		
 		// wait for graphics to render
 		yield return new WaitForSeconds(1f);
 
 		NativeShare.Share("Unknown Royal Battle https://play.google.com/store/apps/details?id=com.example.battlegame",
-			fileName, null, string.Empty, "text/html", false, "Select sharing app");
+			fileName, null, string.Empty, "image/png", false, "Select sharing app");
 
 		m_shareActive = false;
 	}

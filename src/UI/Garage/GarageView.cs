@@ -129,8 +129,10 @@ namespace UI.Garage
                     m_charPlace.gameObject.SetActive(true);
                     m_parachute.gameObject.SetActive(false);
 
-                    // Reselects the saved hat to reset the selected item id and the buttons.
+                    // Reselects the saved hat to reset the selected item id, and forgets the last
+                    // refreshed vehicle so the next Update shows the vehicle's buttons again.
                     OnPressSelectHat(LocalStorage.Instance.m_hatId);
+                    m_oldSelectId = -1;
                     StartAnimCamera();
                     m_root.ChangePreviewTank(m_root.SelectedVehicle);
                     break;
@@ -242,7 +244,7 @@ namespace UI.Garage
                     // not checked.
                     if (data.Response.m_success)
                     {
-                            LocalStorage.Instance.m_hatId = m_selectCustomItemId;
+                            LocalStorage.Instance.m_hatId = Record.id.Value;
                             LocalStorage.Instance.Save();
                             AnalyticsManager.Instance.OnBuyHat(Record.name.Value, Record.price.Value,
                                                             Record.is_hard_price.Value != 0,
@@ -278,7 +280,7 @@ namespace UI.Garage
                     if (data.Response.m_success)
                     {
                         // A bought parachute is equipped and saved straight away.
-                        LocalStorage.Instance.m_parachuteId = m_selectCustomItemId;
+                        LocalStorage.Instance.m_parachuteId = Record.id.Value;
                         LocalStorage.Instance.Save();
                         AnalyticsManager.Instance.OnBuyParachute(Record.name.Value, Record.price.Value,
                                                                 Record.is_hard_price.Value != 0,
@@ -554,7 +556,9 @@ namespace UI.Garage
             {
                 if (!StaticDb.Instance.vehicle.ContainsKey(m_selectVehicleId))
                 {
-                    m_selectVehicleId = (int)StaticDb.Instance.vehicle.GetEnumerator().Current.Key;
+                    var first = StaticDb.Instance.vehicle.GetEnumerator();
+                    first.MoveNext();
+                    m_selectVehicleId = (int)first.Current.Key;
                 }
                 else
                 {

@@ -69,7 +69,7 @@ namespace Utils.Joystick
             m_bDown = true;
             if (!bNoAction)
             {
-                if (!m_bReturn)
+                if (m_bReturn)
                 {
                     m_stick.transform.position = eventData.position;
                 }
@@ -186,7 +186,7 @@ namespace Utils.Joystick
                     else
                     {
                         m_stick.transform.localPosition = m_stick.transform.localPosition.normalized * m_fSize;
-                        Value = m_stick.transform.localPosition.normalized * m_fSize;
+                        Value = m_stick.transform.localPosition.normalized;
                     }
                 }
 

@@ -82,9 +82,15 @@ namespace Utils.Joystick
                 {
                     val = Input.mousePosition;
                 }
-                else if (Input.touchCount > m_iPointerId)
+                else
                 {
-                    val = Input.touches[m_iPointerId].position;
+                    foreach (var touch in Input.touches)
+                    {
+                        if (touch.fingerId == m_iPointerId)
+                        {
+                            val = touch.position;
+                        }
+                    }
                 }
 
                 val.z = 1;

@@ -12,6 +12,7 @@ namespace UnityEngine
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         public Material[] materials { get { return m_materials; } set { m_materials = value; } }
+        public Material[] sharedMaterials { get { return m_materials; } }
 
         public Material material
         {

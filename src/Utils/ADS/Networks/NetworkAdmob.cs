@@ -39,12 +39,16 @@ namespace Utils.ADS.Networks
         }
 
         /// <summary>
-        /// Each call replaces m_interstitial and starts a new load, so IsReady stays false until
-        /// that load finishes.
+        /// Each call destroys and replaces m_interstitial and starts a new load, so IsReady stays
+        /// false until that load finishes.
         /// </summary>
         public void Init()
         {
             MobileAds.Initialize("YOUR_ADMOB_APP_ID");
+            if (m_interstitial != null)
+            {
+                m_interstitial.Destroy();
+            }
             m_interstitial = new InterstitialAd("YOUR_ADMOB_INTERSTITIAL_UNIT_ID");
             AdRequest request = new AdRequest.Builder().Build();
             m_interstitial.LoadAd(request);
