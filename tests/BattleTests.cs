@@ -1,4 +1,4 @@
-// The battle: J19, J21, J42-J47 through the HUD and level objects against the server's match, and
+// The battle through the HUD and level objects against the server's match, and
 // the rules they rest on (slot states, which team a bar follows, the result message by place).
 using System.Linq;
 using Core;
@@ -52,7 +52,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J19_PoolShowsCellsAroundThePlayer()
+    public void PoolShowsCellsAroundThePlayer()
     {
         Engine.Reset();
         MapRules().LocalPlayer = SceneHelper.Create<Player>("Player");
@@ -66,7 +66,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J21_WorldEnteredAndListenerGone()
+    public void WorldEnteredAndListenerGone()
     {
         Reception server = Enter("Tester");
         Engine.Frames(3);
@@ -85,7 +85,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J42_SlotsUseDropAndShowTheWeapons()
+    public void SlotsUseDropAndShowTheWeapons()
     {
         Reception server = Enter("Tester", 32, 3);
         LocalPlayerWeaponSlot item = Slot(ESlotType.ITEM), primary = Slot(ESlotType.PRIMARY);
@@ -146,7 +146,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J43_RadarPlacesPlayerAndZones()
+    public void RadarPlacesPlayerAndZones()
     {
         Enter("Tester");
         var zone = SceneHelper.Create<GameZone>("Zone");
@@ -173,7 +173,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J44_TeamBarsFollowTheScores()
+    public void TeamBarsFollowTheScores()
     {
         Enter("Tester");
         TeamScoreProgressView friend = Bar(true), other = Bar(false);
@@ -186,7 +186,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J45_TeamRow()
+    public void TeamRow()
     {
         Engine.Reset();
         var row = SceneHelper.Create<TeamListElement>("Row");
@@ -196,7 +196,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J46_HitTextFollowsTheWorldPoint()
+    public void HitTextFollowsTheWorldPoint()
     {
         Enter("Tester");
         Engine.Frames(3);
@@ -216,7 +216,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J47_MatchResultSharedAndLeft()
+    public void MatchResultSharedAndLeft()
     {
         Reception server = Enter("Tester");
         Utils.AdsManager.Instance.Init();

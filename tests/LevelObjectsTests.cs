@@ -15,7 +15,7 @@ using Xunit;
 public class LevelObjectsTests
 {
     [Fact]
-    public void J16_Factory()
+    public void FactoryFindsItsEntries()
     {
         Engine.Reset();
         Factory f = Factory.Instance;
@@ -77,7 +77,7 @@ public class LevelObjectsTests
     }
 
     [Fact]
-    public void J17_ButtonContentAnimator()
+    public void ButtonContentMovesWhilePressed()
     {
         Engine.Reset();
         var btn = SceneHelper.Create<ButtonContentAnimator>("Button");
@@ -97,7 +97,7 @@ public class LevelObjectsTests
     }
 
     [Fact]
-    public void J18_SupportMail()
+    public void SupportMail()
     {
         Engine.Reset();
         SceneHelper.Create<AppEntry>("App");
@@ -114,7 +114,7 @@ public class LevelObjectsTests
     }
 
     [Fact]
-    public void J20_RadarHideZone()
+    public void RadarHideZone()
     {
         Engine.Reset();
         var zone = SceneHelper.Create<EnamyRadarHideZone>("Zone");

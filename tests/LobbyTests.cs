@@ -1,4 +1,4 @@
-// The lobby jobs (J22, J26, J28, J30-J32, J35-J41) through the MechAngar scene against the server and
+// The lobby through the MechAngar scene against the server and
 // store stand-ins, and the rule branches they rest on.
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +44,7 @@ public class LobbyTests
     static int Count(string strName, int iWeapon) => Server.Find(strName).items.Where(i => !i.weapon_id.IsNull && i.weapon_id.Value == iWeapon).Sum(i => i.count.Value);
 
     [Fact]
-    public void J35_LobbyStartAndPages()
+    public void LobbyStartAndPages()
     {
         var s = Lobby("Player", () =>
         {
@@ -81,7 +81,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J22_ChangeName()
+    public void ChangeName()
     {
         var s = Lobby();
         var dlg = s.m_changeNameDlg.GetComponent<ChangeNameDlg>();
@@ -114,7 +114,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J26_TopPlayers()
+    public void TopPlayers()
     {
         ReceptionTests.Login("Player");
         LocalizedText.SelectLanguage(ELanguage.Russian);
@@ -145,7 +145,7 @@ public class LobbyTests
         string.Concat(new[] { s.m_startBtn, s.m_readyBtn, s.m_notReadyBtn }.Select(b => b.gameObject.activeSelf ? b.name + " " : ""));
 
     [Fact]
-    public void J28_GroupStart()
+    public void GroupStart()
     {
         var s = Lobby("Commander");
         Assert.Equal("Ready ", Buttons(s));
@@ -203,7 +203,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J30_Coins()
+    public void Coins()
     {
         var s = Lobby("Hunter");
         var dlg = OpenCoins(s);
@@ -287,7 +287,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J31_Bundles()
+    public void BundleDialog()
     {
         var s = Lobby();
         s.pnlBundles.starterBundle.OnClick();
@@ -309,7 +309,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J32_StarterPack()
+    public void StarterPack()
     {
         var s = Lobby();
         var banner = Find<StarterPackBanner>("MainPage/StarterPack");
@@ -337,7 +337,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J36_Garage()
+    public void GarageBrowseBuyAndSelect()
     {
         var s = Lobby();
         var g = s.m_garage;
@@ -392,7 +392,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J37_VehicleBox()
+    public void VehicleBox()
     {
         var s = Lobby("Hunter");
         var box = Find<BuyVehicleDlg>("BuyVehicleDlg");
@@ -416,7 +416,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J38_EquipToBattle()
+    public void EquipToBattleBuys()
     {
         var s = Lobby();
         var e = Find<EquipToBattle>("MainPage/EquipToBattle");
@@ -449,7 +449,7 @@ public class LobbyTests
     static PromoBanner[] Banners => Find<PromoBannersManager>("Promo").m_banners;
 
     [Fact]
-    public void J39_PromoBanners()
+    public void PromoBanners()
     {
         var s = Lobby("Player", () => RemoteSettings.Set("PromoTank", true));
         Assert.True(On(Banners[0]) && !On(Banners[1]) && On(Find<Transform>("Promo/Bg")));
@@ -496,7 +496,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J40_Language()
+    public void Language()
     {
         Engine.Reset();
         Application.systemLanguage = SystemLanguage.Polish;
@@ -527,7 +527,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void J41_Controls()
+    public void Controls()
     {
         Engine.Reset();
         var sel = SceneHelper.Create<ControlSelector>("Controls");

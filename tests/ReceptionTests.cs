@@ -1,4 +1,4 @@
-// Reception jobs J23 (clans), J24 (custom games), J25 (friends), J27 (server questions) through
+// Clans, custom games, friends and server questions through
 // their screens against the server stand-in.
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +31,7 @@ public class ReceptionTests
         Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<T>()).ToList();
 
     [Fact]
-    public void J23_ClansTopMyClanKickLeaveAndCreate()
+    public void ClansTopMyClanKickLeaveAndCreate()
     {
         Reception server = Login("Nova");
         var dlg = SceneHelper.Create<ClanDlg>("Clan");
@@ -101,7 +101,7 @@ public class ReceptionTests
     }
 
     [Fact]
-    public void J24_CustomGamesListPingJoinAndCreate()
+    public void CustomGamesListPingJoinAndCreate()
     {
         Reception server = Login("Player");
         var dlg = SceneHelper.Create<CustomGameDlg>("Custom");
@@ -135,7 +135,7 @@ public class ReceptionTests
     }
 
     [Fact]
-    public void J25_FriendsOnlineAndUnreadBadge()
+    public void FriendsOnlineAndUnreadBadge()
     {
         Login("Player");
         var dlg = SceneHelper.Create<FriendsDlg>("Friends");
@@ -147,7 +147,7 @@ public class ReceptionTests
     }
 
     [Fact]
-    public void J27_ServerQuestionsAnsweredOneAfterAnother()
+    public void ServerQuestionsAnsweredOneAfterAnother()
     {
         Reception server = Login("Player");
         var dlg = SceneHelper.Create<ServerQuestionMessage>("Question");

@@ -24,7 +24,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J29_StorePricesRefusesUnpaidCreditsPaidPackAndBundleRefusesAlteredReceipt()
+    public void StorePricesRefusesUnpaidCreditsPaidPackAndBundleRefusesAlteredReceipt()
     {
         Reception server = ReceptionTests.Login("Player");
         var done = new List<IOperationHandler>();
@@ -67,7 +67,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J29_PurchaseLeftPendingIsCompletedAfterInit()
+    public void PurchaseLeftPendingIsCompletedAfterInit()
     {
         Engine.Reset();
         var rc = new GameObject("RcClient").AddComponent<RcClient>();
@@ -91,7 +91,7 @@ public class StoreTests
     static object Reported() { return UA.Events.Last(e => e.Name == "RequestShowAds").Data["networkId"]; }
 
     [Fact]
-    public void J33_AdsShowByPrioritySkipVipKeepStartDelayAndReport()
+    public void AdsShowByPrioritySkipVipKeepStartDelayAndReport()
     {
         Engine.Reset();
         SceneHelper.Create<Reseption.RcClient>("RcClient");
@@ -118,7 +118,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void J34_AnalyticsEventsReachBothServices()
+    public void AnalyticsEventsReachBothServices()
     {
         Engine.Reset();
         var am = new AnalyticsManager();

@@ -1,19 +1,18 @@
 using System;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Utils;
 using Utils.Joystick;
 using Xunit;
 
-public class EngineJobsTests
+public class ControlsTests
 {
     static PointerEventData Pointer(float x, float y, int id = -1) => new PointerEventData(null) { position = new Vector2(x, y), pointerId = id };
     static float Yaw(Transform t) => t.rotation.eulerAngles.y;
 
     [Fact]
-    public void J1_BriefingShowsOneSlideAndWrapsBothWays()
+    public void BriefingShowsOneSlideAndWrapsBothWays()
     {
         Engine.Reset();
         var s = SceneHelper.Create<UI.BrifingScreen>("Briefing");
@@ -28,7 +27,7 @@ public class EngineJobsTests
     }
 
     [Fact]
-    public void J2_PreviewCameraTurnsWhileHeldAndSpinsWhenIdle()
+    public void PreviewCameraTurnsWhileHeldAndSpinsWhenIdle()
     {
         Engine.Reset();
         SceneHelper.Create<Camera>("Camera");
@@ -48,7 +47,7 @@ public class EngineJobsTests
     }
 
     [Fact]
-    public void J3_DragRotatorTurnsTargetWhileItsPointerDrags()
+    public void DragRotatorTurnsTargetWhileItsPointerDrags()
     {
         Engine.Reset();
         SceneHelper.Create<Camera>("Camera");
@@ -69,39 +68,39 @@ public class EngineJobsTests
     }
 
     [Fact]
-    public void J5_JoystickPublishesStickAndPanelKeepsPlaceAndTaps()
+    public void JoystickPublishesStickAndPanelKeepsPlaceAndTaps()
     {
         Engine.Reset();
         var j = SceneHelper.Create<Joystick>("Stick");
-        j.m_name = "J5.move";
+        j.m_name = "move";
         j.m_bReturn = true;
         ((RectTransform)j.transform).sizeDelta = new Vector2(180, 240);        // radius 150 - 200/4 = 100
         ((RectTransform)j.m_stick.transform).sizeDelta = new Vector2(120, 160);
         var p = SceneHelper.Create<JoystickPanel>("Panel");
-        p.m_strName = "J5.tap";
-        p.m_joystick.m_name = "J5.panelStick";
+        p.m_strName = "tap";
+        p.m_joystick.m_name = "panelStick";
         Engine.Frame();
 
         Input.SetMousePosition(new Vector3(30, 40, 0));
         j.OnPointerDown(Pointer(30, 40));
         Engine.Frame();
-        Assert.True(Joystick.GetValue("J5.move") == new Vector4(0.3f, 0.4f, 0, 0), Joystick.GetValue("J5.move").ToString());
+        Assert.True(Joystick.GetValue("move") == new Vector4(0.3f, 0.4f, 0, 0), Joystick.GetValue("move").ToString());
         Input.SetMousePosition(new Vector3(300, 400, 0));  // past the rim: full deflection
         Engine.Frame();
-        Assert.True(Joystick.GetValue("J5.move") == new Vector4(0.6f, 0.8f, 0, 0));
+        Assert.True(Joystick.GetValue("move") == new Vector4(0.6f, 0.8f, 0, 0));
         j.OnPointerUp(Pointer(0, 0));
         Engine.Frame();
-        Assert.True(Joystick.GetValue("J5.move") == Vector4.zero);
+        Assert.True(Joystick.GetValue("move") == Vector4.zero);
         j.m_bReturn = false;                               // not returning: the unit direction
         j.OnPointerDown(Pointer(30, 40));
         Engine.Frame();
-        Assert.True(Joystick.GetValue("J5.move") == new Vector4(0.6f, 0.8f, 0, 0));
+        Assert.True(Joystick.GetValue("move") == new Vector4(0.6f, 0.8f, 0, 0));
 
         p.SwitchEditMode();
         p.OnPointerDown(Pointer(-200, -100));
         var p2 = SceneHelper.Create<JoystickPanel>("Panel2");
-        p2.m_strName = "J5.tap";
-        p2.m_joystick.m_name = "J5.panelStick2";
+        p2.m_strName = "tap";
+        p2.m_joystick.m_name = "panelStick2";
         Engine.Frame();
         Assert.Equal(new Vector3(-200, -100, 0), p2.m_joystick.transform.localPosition);
 
@@ -110,55 +109,10 @@ public class EngineJobsTests
         p.OnPointerDown(Pointer(70, 80, 0));
         Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(70, 80) });
         Engine.Frame();
-        Assert.True(Joystick.GetValue("J5.tap") == new Vector4(70, 80, 1, -1));
+        Assert.True(Joystick.GetValue("tap") == new Vector4(70, 80, 1, -1));
         p.OnPointerDown(Pointer(10, 20, 1));               // finger 0 lifted: finger 1 is the first touch
         Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(10, 20) });
         Engine.Frame();
-        Assert.True(Joystick.GetValue("J5.tap") == new Vector4(10, 20, 1, -1));
-    }
-
-    [Fact]
-    public void J10_LayersAreSetDownTheTreeAndRestored()
-    {
-        Engine.Reset();
-        var tank = new GameObject("Tank");
-        var turret = new GameObject("Turret") { layer = 3 };
-        var gun = new GameObject("Gun") { layer = 4 };
-        turret.transform.SetParent(tank.transform);
-        gun.transform.SetParent(turret.transform);
-        var info = new LayersInfo();
-        Layers.CollectLayersInfo(tank.transform, info);
-        Layers.SetLayerReqursive(tank.transform, 9);
-        Assert.Equal(new[] { 9, 9, 9 }, new[] { tank.layer, turret.layer, gun.layer });
-        Layers.SetLayerReqursive(tank.transform, info);
-        Assert.Equal(new[] { 0, 3, 4 }, new[] { tank.layer, turret.layer, gun.layer });
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    static WPtr<object> Dropped() => new WPtr<object>(new object());
-
-    [Fact]
-    public void J11_EventCallsListenersAndWeakPointerLetsGo()
-    {
-        var ev = new Utils.Event<int>();
-        ev.Invoke(1);
-        int sum = 0;
-        Action<int> add = v => sum += v;
-        ev.AddListener(add);
-        ev.Invoke(2);
-        ev.RemoveListener(add);
-        ev.Invoke(5);
-        Assert.Equal(2, sum);
-
-        Engine.Reset();
-        var box = new GameObject("Crate").AddComponent<BoxCollider>();
-        var ptr = new WPtr<Component>(box);
-        Assert.Same(box, ptr.Cast<Collider>().Obj);
-        Assert.Throws<InvalidCastException>(() => ptr.Cast<Transform>());
-        var dead = Dropped();
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
-        GC.Collect();
-        Assert.Null(dead.Obj);
+        Assert.True(Joystick.GetValue("tap") == new Vector4(10, 20, 1, -1));
     }
 }

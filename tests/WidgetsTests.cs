@@ -1,13 +1,13 @@
-// Engine-only jobs J4, J6-J8: hold button, thimble, blinkers and spinners, blurred background.
+// Hold button, thimble, blinkers and spinners, blurred background.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class EngineJobs2Tests
+public class WidgetsTests
 {
     [Fact]
-    public void J4_HoldButtonCallsOnHoldOnEnableDownUpClickAndWhileHeld()
+    public void HoldButtonCallsOnHoldOnEnableDownUpClickAndWhileHeld()
     {
         Engine.Reset();
         var button = SceneHelper.Create<UI.Buttons.HoldButton>("Hold");
@@ -31,7 +31,7 @@ public class EngineJobs2Tests
     }
 
     [Fact]
-    public void J6_ThimbleClickedByMouseDownInvokesOnClick()
+    public void ThimbleClickedByMouseDownInvokesOnClick()
     {
         Engine.Reset();
         var thimble = SceneHelper.Create<UI.Thimble>("Thimble");
@@ -42,7 +42,7 @@ public class EngineJobs2Tests
     }
 
     [Fact]
-    public void J7_BlinkersAndSpinners()
+    public void BlinkersAndSpinners()
     {
         Engine.Reset();
         var hide = SceneHelper.Create<Utils.AnimationHide>("Blink");
@@ -65,7 +65,7 @@ public class EngineJobs2Tests
     }
 
     [Fact]
-    public void J8_BlurBackgroundShowsBlurredCaptureThenChildren()
+    public void BlurBackgroundShowsBlurredCaptureThenChildren()
     {
         Engine.Reset();
         var blur = SceneHelper.Create<Utils.BlurBackground>("Blur");
