@@ -94,7 +94,7 @@ public class BundleDlg : MonoBehaviour
             m_gos.Clear();
         }
 
-        if (StaticDb.Instance.bundles.ContainsKey((long)bundleID))
+        if (StaticDb.Instance.bundles.ContainsKey(bundleID))
         {
             m_bundleData = StaticDb.Instance.bundles[bundleID];
             name.text = m_bundleData.name.Value;
@@ -364,7 +364,7 @@ public class BundleDlg : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    void tg(bool sucess)
+    void OnStoreInited(bool sucess)
     {
         if (sucess)
         {

@@ -130,11 +130,11 @@ namespace LevelObjects
             return null;
         }
 
-        public Sprite GetVehicleSprite(int bID)
+        public Sprite GetVehicleSprite(int vID)
         {
-            if (m_vehicleimages.Any(ci => ci.id == bID))
+            if (m_vehicleimages.Any(ci => ci.id == vID))
             {
-                return m_vehicleimages.FirstOrDefault(ci => ci.id == bID).sprite;
+                return m_vehicleimages.FirstOrDefault(ci => ci.id == vID).sprite;
             }
             return null;
         }
@@ -169,7 +169,7 @@ namespace LevelObjects
             // A negative id is not guarded here and throws.
             if (m_interactors.Length <= iInteratorId || m_interactors[iInteratorId] == null) return null;
 
-            InteractorView inter = (InteractorView)GameObject.Instantiate(m_interactors[iInteratorId], parent.position, parent.rotation);
+            InteractorView inter = GameObject.Instantiate(m_interactors[iInteratorId], parent.position, parent.rotation);
 
             // The instance is spawned at the parent's pose first and then parented, so it starts
             // aligned with the parent.
@@ -201,7 +201,7 @@ namespace LevelObjects
         {
             // The indexer throws KeyNotFoundException for an unknown name.
             ObjectInfo oi = m_arName2Obj[strName];
-            Transform trans = (Transform)GameObject.Instantiate(oi.m_prefab, vPos, qRol);
+            Transform trans = GameObject.Instantiate(oi.m_prefab, vPos, qRol);
             // Objects are parented under the rules object when it exists, so they share its
             // lifetime.
             if (Core.Game.Instance.Rules != null)
@@ -261,7 +261,7 @@ namespace LevelObjects
             //VIP: Reset to override different tank models
             view = m_tanks[0];
 
-            TankView tank = (TankView)GameObject.Instantiate(view, parent.position, parent.rotation);
+            TankView tank = GameObject.Instantiate(view, parent.position, parent.rotation);
 
             tank.transform.parent = parent;
             tank.transform.localPosition = Vector3.zero;

@@ -242,46 +242,46 @@ namespace UI
             pnlBig2_x15.SetActive(false);
             pnlUltra_x15.SetActive(false);
 
-            var temp = Reseption.RcClient.Instance.Rc.Sales;
+            var sales = Reseption.RcClient.Instance.Rc.Sales;
 
-            if (temp.ultra_x20 && !temp.ultra_x15)
+            if (sales.ultra_x20 && !sales.ultra_x15)
                 pnlUltra_x15.SetActive(true);
-            else if (temp.big2_x20 && !temp.big2_x15)
+            else if (sales.big2_x20 && !sales.big2_x15)
             {
                 // The x15 panel is also left hidden if a larger pack has already used its x15
                 // tier.
-                if (!temp.ultra_x15) pnlBig2_x15.SetActive(true);
+                if (!sales.ultra_x15) pnlBig2_x15.SetActive(true);
             }
-            else if (temp.big_x20 && !temp.big_x15)
+            else if (sales.big_x20 && !sales.big_x15)
             {
-                if (!temp.ultra_x15 && !temp.big2_x15) pnlBig_x15.SetActive(true);
+                if (!sales.ultra_x15 && !sales.big2_x15) pnlBig_x15.SetActive(true);
             }
-            else if (temp.medium_x20 && !temp.medium_x15)
+            else if (sales.medium_x20 && !sales.medium_x15)
             {
-                if (!temp.ultra_x15 && !temp.big2_x15 && !temp.big_x15) pnlMedium_x15.SetActive(true);
+                if (!sales.ultra_x15 && !sales.big2_x15 && !sales.big_x15) pnlMedium_x15.SetActive(true);
             }
-            else if (temp.small_x20 && !temp.small_x15)
+            else if (sales.small_x20 && !sales.small_x15)
             {
-                if (!temp.ultra_x15 && !temp.big2_x15 && !temp.big_x15 && !temp.medium_x15) pnlSmall_x15.SetActive(true);
+                if (!sales.ultra_x15 && !sales.big2_x15 && !sales.big_x15 && !sales.medium_x15) pnlSmall_x15.SetActive(true);
             }
 
             // A pack shows x10 once its x20 tier is used, unless it is the one currently showing
             // x15. For example, with x20 used and x15 unused but shown on another pack, this pack
             // shows x10. The x20 panel shows only while the x20 tier is unused.
-            pnlSmall_x10.SetActive(temp.small_x20 && (temp.small_x15 || !pnlSmall_x15.activeSelf));
-            pnlSmall_x20.SetActive(!temp.small_x20);
+            pnlSmall_x10.SetActive(sales.small_x20 && (sales.small_x15 || !pnlSmall_x15.activeSelf));
+            pnlSmall_x20.SetActive(!sales.small_x20);
 
-            pnlMedium_x10.SetActive(temp.medium_x20 && (temp.medium_x15 || !pnlMedium_x15.activeSelf));
-            pnlMedium_x20.SetActive(!temp.medium_x20);
+            pnlMedium_x10.SetActive(sales.medium_x20 && (sales.medium_x15 || !pnlMedium_x15.activeSelf));
+            pnlMedium_x20.SetActive(!sales.medium_x20);
 
-            pnlBig_x10.SetActive(temp.big_x20 && (temp.big_x15 || !pnlBig_x15.activeSelf));
-            pnlBig_x20.SetActive(!temp.big_x20);
+            pnlBig_x10.SetActive(sales.big_x20 && (sales.big_x15 || !pnlBig_x15.activeSelf));
+            pnlBig_x20.SetActive(!sales.big_x20);
 
-            pnlBig2_x10.SetActive(temp.big2_x20 && (temp.big2_x15 || !pnlBig2_x15.activeSelf));
-            pnlBig2_x20.SetActive(!temp.big2_x20);
+            pnlBig2_x10.SetActive(sales.big2_x20 && (sales.big2_x15 || !pnlBig2_x15.activeSelf));
+            pnlBig2_x20.SetActive(!sales.big2_x20);
 
-            pnlUltra_x10.SetActive(temp.ultra_x20 && (temp.ultra_x15 || !pnlUltra_x15.activeSelf));
-            pnlUltra_x20.SetActive(!temp.ultra_x20);
+            pnlUltra_x10.SetActive(sales.ultra_x20 && (sales.ultra_x15 || !pnlUltra_x15.activeSelf));
+            pnlUltra_x20.SetActive(!sales.ultra_x20);
         }
     }
 }

@@ -60,32 +60,32 @@ namespace UI
         {
             UpdateItems();
 
-            // Counts owned items among helmet, armor and heal only, so tmp runs 0 to 3; the mine
+            // Counts owned items among helmet, armor and heal only, so owned runs 0 to 3; the mine
             // does not affect the message.
-            int tmp = 0;
+            int owned = 0;
             if (!m_priceHelmet.gameObject.activeInHierarchy)
-                tmp++;
+                owned++;
             if (!m_priceArmor.gameObject.activeInHierarchy)
-                tmp++;
+                owned++;
             if (!m_priceHeal.gameObject.activeInHierarchy)
-                tmp++;
+                owned++;
 
-            if (tmp == 0)
+            if (owned == 0)
             {
                 m_message.text = @"Equip for next battle";
             }
 
-            if (tmp == 1)
+            if (owned == 1)
             {
                 m_message.text = @"Better than nothing";
             }
 
-            if (tmp == 2)
+            if (owned == 2)
             {
                 m_message.text = @"One piece to go!";
             }
 
-            if (tmp == 3)
+            if (owned == 3)
             {
                 m_message.text = @"<color=#60F81C>You’re all set!</color>";
             }
@@ -127,7 +127,7 @@ namespace UI
             m_lockHelmetBuy = true;
 
             Cl2Rc_TryBuyWeapon.SendRequest(Reseption.RcClient.Instance.Rc, 34,
-                m_onPress1helmet);
+                OnBuyHelmetResult);
         }
 
         public void OnBuyMine()
@@ -143,7 +143,7 @@ namespace UI
             m_lockMineBuy = true;
 
             Cl2Rc_TryBuyWeapon.SendRequest(Reseption.RcClient.Instance.Rc, 52,
-                m_onPress1Mine);
+                OnBuyMineResult);
         }
 
         public void OnBuyArmor()
@@ -159,7 +159,7 @@ namespace UI
             m_lockArmorBuy = true;
 
             Cl2Rc_TryBuyWeapon.SendRequest(Reseption.RcClient.Instance.Rc, 33, 
-                m_onPress2);
+                OnBuyArmorResult);
         }
 
         public void OnBuyHeal()
@@ -175,7 +175,7 @@ namespace UI
             m_lockHealBuy = true;
 
             Cl2Rc_TryBuyWeapon.SendRequest(Reseption.RcClient.Instance.Rc, 32,
-                m_onPress3);
+                OnBuyHealResult);
         }
 
         void UpdateItems()
@@ -233,7 +233,7 @@ namespace UI
             UpdateItems();
         }
 
-        void m_onPress1helmet(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet ret)
+        void OnBuyHelmetResult(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet ret)
         {
             // The lock clears and the message refreshes whether or not the purchase succeeded.
             m_lockHelmetBuy = false;
@@ -248,7 +248,7 @@ namespace UI
             }
         }
 
-        void m_onPress1Mine(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet ret)
+        void OnBuyMineResult(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet ret)
         {
             m_lockMineBuy = false;
             UpdateMessage();
@@ -261,7 +261,7 @@ namespace UI
             }
         }
 
-        void m_onPress2(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet ret)
+        void OnBuyArmorResult(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet ret)
         {
             m_lockArmorBuy = false;
             UpdateMessage();
@@ -274,7 +274,7 @@ namespace UI
             }
         }
 
-        void m_onPress3(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet ret)
+        void OnBuyHealResult(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet ret)
         {
             m_lockHealBuy = false;
             UpdateMessage();

@@ -75,10 +75,10 @@ namespace UI
                 Responce_Cl2Rc_JoinToCustomGame);
         }
 
-        private void Responce_Cl2Rc_JoinToCustomGame(MMO.Common.IOperationHandler arg1, MMO.Common.EOpRet arg2)
+        private void Responce_Cl2Rc_JoinToCustomGame(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet retCode)
         {
             // Only failures are reported to the owner; success needs no action here.
-            if (arg2 != MMO.Common.EOpRet.Ok)
+            if (retCode != MMO.Common.EOpRet.Ok)
                 m_owner.OnJoinGameFauled();
         }
     }

@@ -96,19 +96,19 @@ namespace UI
 
         void Start()
         {
-            var tmp = this.transform.Find("Close");
+            var close = this.transform.Find("Close");
 
-            if (tmp != null)
+            if (close != null)
             {
-                m_buttonClose = tmp.GetComponent<Button>();
+                m_buttonClose = close.GetComponent<Button>();
                 if (m_buttonClose != null)
                 {
                     m_buttonClose.onClick.AddListener(OnPressClose);
                 }
             }
 
-            var u = this.GetComponent<Button>();
-            u.onClick.AddListener(OnPress);
+            var button = this.GetComponent<Button>();
+            button.onClick.AddListener(OnPress);
         }
 
         void OnDestroy()

@@ -144,9 +144,9 @@ namespace UI
                 // must stay aligned by index.
                 StaticData.weapon config = StaticDb.Instance.weapon[index];
                 
-                int _id = (int)config.weapon_slot_type_id;
+                int slotTypeId = config.weapon_slot_type_id;
 
-                if (_id == (int)WeaponSlot.GetWeaponSlotType(type))
+                if (slotTypeId == (int)WeaponSlot.GetWeaponSlotType(type))
                 {
                     return index;
                 }

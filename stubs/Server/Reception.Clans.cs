@@ -90,7 +90,7 @@ namespace Server
                     m_name = clan.name,
                     m_score = Score(clan),
                     m_leaderId = clan.leader,
-                    m_members = Members(clan).Select(m => new ClanMember { m_id = m.id, m_name = m.name, m_onlineUtf = m.Connected ? System.DateTime.UtcNow : m.last_online }).ToList(),
+                    m_members = Members(clan).Select(m => new ClanMember { m_id = m.id, m_name = m.name, m_onlineUtc = m.Connected ? System.DateTime.UtcNow : m.last_online }).ToList(),
                 }
             });
         }

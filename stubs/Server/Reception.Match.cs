@@ -32,7 +32,7 @@ namespace Server
         [JsonIgnore] public List<Fighter> fighters = new List<Fighter>();
         /// <summary>The rules' properties, by MMO.Common.World.Rules.Domination names.</summary>
         [JsonIgnore] public Dictionary<string, object> rules = new Dictionary<string, object>();
-        int m_iNextMatchId = 1;
+        int m_iNextInstanceId = 1;
         MatchClock m_clock;
 
         void RestartMatch()
@@ -126,7 +126,7 @@ namespace Server
             bool bSpent = eSlot == ESlotType.ITEM || eSlot == ESlotType.GRENADE;
             fighter.weapons.Add(new WeaponInfo
             {
-                m_iInstanceId = m_iNextMatchId++, m_iWeaponId = iWeaponId, m_iSlot = (int)eSlot,
+                m_iInstanceId = m_iNextInstanceId++, m_iWeaponId = iWeaponId, m_iSlot = (int)eSlot,
                 m_iBullets = row.bullets_count, m_iStorage = bSpent ? iCount - 1 : 3 * row.bullets_count,
             });
         }

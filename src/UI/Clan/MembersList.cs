@@ -33,7 +33,7 @@ namespace UI.Clan
                 mem.Parent = this;
 
 				mem.m_name.text = item.m_name;
-				mem.m_online.text = item.m_onlineUtf.ToLocalTime().ToString();
+				mem.m_online.text = item.m_onlineUtc.ToLocalTime().ToString();
 
                 // Only the clan leader sees kick buttons; the check is the same for every row.
                 if (Reseption.RcClient.Instance.Rc.AccountId == Reseption.RcClient.Instance.Rc.ClanInfo.m_leaderId)

@@ -35,7 +35,7 @@ namespace UI.Clan
         /// The kick result code is ignored; the clan info is refetched either way so the list shows
         /// the server's state.
         /// </summary>
-        void Responce_KickFromClan (IOperationHandler arg1, EOpRet arg2)
+        void Responce_KickFromClan (IOperationHandler handler, EOpRet retCode)
         {
             Cl2Rc_GetClanInfo.SendRequest(
                 Reseption.RcClient.Instance.Rc
@@ -43,7 +43,7 @@ namespace UI.Clan
                 , Responce_GetClanInfo);
         }
 
-        void Responce_GetClanInfo (IOperationHandler arg1, EOpRet arg2)
+        void Responce_GetClanInfo (IOperationHandler handler, EOpRet retCode)
         {
             // Runs even when the fetch failed, which redraws from the previous cached info.
             Parent.UpdateList();

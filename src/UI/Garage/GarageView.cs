@@ -593,7 +593,7 @@ namespace UI.Garage
             }
         }
 
-        void th(IOperationHandler handler, EOpRet retCode)
+        void Responce_TryBuyVehicle(IOperationHandler handler, EOpRet retCode)
         {
             TryBuyVehicle.Handler data = handler as TryBuyVehicle.Handler;
             if (data.Response.m_bSuccess)

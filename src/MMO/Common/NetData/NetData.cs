@@ -26,7 +26,7 @@ namespace MMO.Common.NetData
     {
         public int m_id;
         public string m_name;
-        public DateTime m_onlineUtf;
+        public DateTime m_onlineUtc;
     }
 
     public class ClanInfo
