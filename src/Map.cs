@@ -152,7 +152,7 @@ public class Map : MonoBehaviour
             DestroyImmediate(m_arCells[iY * width + iX].gameObject);
         }
 
-        var trNew = Instantiate(pref) as Transform;
+        var trNew = Instantiate(pref);
         trNew.name = pref.name;
 
         trNew.rotation = rot;

@@ -14,21 +14,21 @@ namespace UI
         /// </summary>
         void OnEnable()
         {
-            var current = 2;
+            var current = (int)ELanguage.English;
             switch (Application.systemLanguage)
             {
                 case SystemLanguage.Russian:
                 case SystemLanguage.Belarusian:
                 case SystemLanguage.Slovenian:
                 case SystemLanguage.Ukrainian:
-                    current = 1;
+                    current = (int)ELanguage.Russian;
                     break;
                 case SystemLanguage.Polish:
-                    current = 3;
+                    current = (int)ELanguage.Polish;
                     break;
                 default:
                     {
-                        current = 2;
+                        current = (int)ELanguage.English;
                     }
                     break;
             }

@@ -75,7 +75,7 @@ namespace UI
             {
                 // The effect is removed after 40 seconds, or earlier when the dialog is enabled
                 // again.
-                m_effect = UnityEngine.Object.Instantiate(m_selectionEffect, thimble.position, thimble.rotation) as Transform;
+                m_effect = UnityEngine.Object.Instantiate(m_selectionEffect, thimble.position, thimble.rotation);
                 m_effect.localScale = new Vector3(6f, 6f, 6f);
                 m_effect.parent = transform;
                 EntryPoint.AppEntry.DestroyGameObject(m_effect.gameObject, 40f);

@@ -110,21 +110,19 @@ namespace UI
 
 			foreach ( SGameRoomInfo info in op.m_rooms )
 			{
-				SGameRoomInfo tmpInfo = info;
-
-				GameListItem tmpItem = Instantiate( m_gameListItemPref ) as GameListItem;
-				tmpItem.m_lockIcon.gameObject.SetActive( tmpInfo.m_isPrivate );
-				tmpItem.m_gameName.text   = tmpInfo.m_name;
-				tmpItem.m_mapName.text    = tmpInfo.m_map;
-				tmpItem.m_ping.text       = GetServerPing(tmpInfo.m_region).ToString();
-				tmpItem.m_playersCount.text = tmpInfo.m_player.ToString() + "/" + tmpInfo.m_maxPlayer.ToString();
+				GameListItem tmpItem = Instantiate( m_gameListItemPref );
+				tmpItem.m_lockIcon.gameObject.SetActive( info.m_isPrivate );
+				tmpItem.m_gameName.text   = info.m_name;
+				tmpItem.m_mapName.text    = info.m_map;
+				tmpItem.m_ping.text       = GetServerPing(info.m_region).ToString();
+				tmpItem.m_playersCount.text = info.m_player.ToString() + "/" + info.m_maxPlayer.ToString();
 
                 // The sibling index is set while the row has no parent yet. SetParent then adds it
                 // as the last child, so this index has no effect on row order.
-                tmpItem.transform.SetSiblingIndex(GetServerPing(tmpInfo.m_region));
+                tmpItem.transform.SetSiblingIndex(GetServerPing(info.m_region));
 				tmpItem.transform.SetParent( m_gameList, false );
 
-				tmpItem.Init( tmpInfo.m_guid, this, tmpInfo.m_isPrivate );
+				tmpItem.Init( info.m_guid, this, info.m_isPrivate );
 			}
 
 			m_gameListLocker.gameObject.SetActive( false );

@@ -115,7 +115,7 @@ namespace Server
             {
                 a = new Account { id = accounts.Max(x => x.id) + 1, name = strName, money = 20, golds = 1000, created = DateTime.Now };
                 a.items.Add(new item { vehicle_id = 0, count = 1 });
-                a.items.Add(new item { weapon_id = 14, count = 1 });
+                a.items.Add(new item { weapon_id = DEFAULT_PISTOL, count = 1 });
                 accounts.Add(a);
             }
             a.peer = peer;

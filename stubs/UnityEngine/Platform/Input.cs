@@ -24,7 +24,7 @@ namespace UnityEngine
         public static int touchCount => s_touches.Length;
         public static Touch[] touches => (Touch[])s_touches.Clone();
 
-        // Team entry points for the host and tests.
+        // Entry points for the host and tests.
         public static void SetMousePosition(Vector3 pos) { mousePosition = pos; }
 
         public static void SetTouches(params Touch[] touches) { s_touches = touches ?? new Touch[0]; }
